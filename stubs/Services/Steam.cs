@@ -1,0 +1,35 @@
+// Stand-in for Steamworks.NET (Steamworks.SteamAPI, SteamUserStats, SteamFriends) and its SteamManager helper; no Steam client runs here.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Steamworks
+{
+    public static class SteamAPI
+    {
+        // There is no Steam client on this machine, so the API never starts.
+        public static bool Init() => false;
+    }
+
+    public static class SteamUserStats
+    {
+        static readonly HashSet<string> set = new HashSet<string>(), stored = new HashSet<string>();
+        public static bool SetAchievement(string pchName) { set.Add(pchName); return true; }
+        public static bool StoreStats() { stored.UnionWith(set); return true; }
+        public static bool GetAchievement(string pchName, out bool pbAchieved) { pbAchieved = set.Contains(pchName); return true; }
+    }
+
+    public static class SteamFriends
+    {
+        public static string GetPersonaName() => System.Environment.UserName;
+    }
+}
+
+public class SteamManager : MonoBehaviour
+{
+    public static bool Initialized { get; private set; }
+
+    void Awake()
+    {
+        Initialized = Steamworks.SteamAPI.Init();
+    }
+}
