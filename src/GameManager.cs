@@ -217,21 +217,20 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops the Timer and FPSCounter coroutines first, so time and distance stop growing once any
-    /// end state is reached.
+    /// The first end state stops the Timer and FPSCounter coroutines, so time and distance stop
+    /// growing once the run ends.
     /// </summary>
     public void Finish(GameEndState gameEndState)
     {
-        StopAllCoroutines();
-
+        // Only the first end state of a run is handled; later calls return here and do not replace
+        // the end text or stop the EndGame it started.
         if (finish)
         {
             return;
         }
 
-        // Only the first end state of a run is handled; later calls return here and do not replace
-        // the end text or start another EndGame.
         finish = true;
+        StopAllCoroutines();
 
         switch (gameEndState)
         {
@@ -361,7 +360,7 @@ public class GameManager : MonoBehaviour
                 PlayerPrefs.SetFloat("MaxRecord" + SceneManager.GetActiveScene().name, finishPanel.Find("MaxRecord").GetComponent<Slider>().maxValue - record);
             }
 
-            totalMoney = (int)((airTime * levelRewards.airTime) + (distance * levelRewards.distance) + (killZombies * levelRewards.zombie) + (airTime * levelRewards.airTime));
+            totalMoney = (int)((timer * levelRewards.time) + (distance * levelRewards.distance) + (killZombies * levelRewards.zombie) + (airTime * levelRewards.airTime));
             StaticScript.lastClaimedMoney = totalMoney;
 
             // Splits the progress into 50 equal steps for the fill animation. For example, 380 /
