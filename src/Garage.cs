@@ -75,9 +75,6 @@ public class Garage : MonoBehaviour
             Debug.Log(SteamFriends.GetPersonaName());
         }
 
-        // This runs on every Start, so fuel is always reset to 3 before the daily check below.
-        PlayerPrefs.SetInt("fuel", 3);
-
         Application.targetFrameRate = 80;
 
 
@@ -366,6 +363,7 @@ public class Garage : MonoBehaviour
                 StaticScript.extraLevelCarName = level.Find("Text").GetComponent<Text>().text;
 
                 StaticScript.extraLevel = true;
+                PlayerPrefs.SetInt("fuel", PlayerPrefs.GetInt("fuel") - 1);
                 //ссылку на сцену сохраняем в переменной, в обычной сцене ищем такую сцену
                 SceneManager.LoadSceneAsync(level.name.Remove(level.name.Length - 1));
             }
