@@ -71,14 +71,12 @@ public class MachineGun : MonoBehaviour
 
     void Fire()
     {
-        // Incremented on every fire attempt, hit or miss.
-        StaticScript.killedZombies++;
-
         tempColiders = Physics.OverlapSphere(transform.position + transform.forward * distance, radius, mask);
 
-        // Ammo is spent only when the sphere finds a target.
+        // Ammo is spent and a kill counted only when the sphere finds a target.
         if (tempColiders.Length != 0)
         {
+            StaticScript.killedZombies++;
             ammoCounts[curLevel - 1]--;
             ammoCountText.text = (int.Parse(ammoCountText.text) - 1).ToString();
 
