@@ -19,7 +19,7 @@ namespace Example
             cache = new[]
             {
                 Car("Nautilus", 5000, 3, 600, new[] { 100, 120, 140, 160, 180, 200 }, 250, 1000, 0.5f, 0.5f, "MachineGun", "Rocket", "Fire"),
-                Car("BigRig", 10000, 6, 1200, new[] { 200, 240, 280, 320, 360, 400 }, 220, 2400, 0, 1, "MachineGun", "Disk", "Freeze"),
+                Car("BigRig", 10000, 6, 1200, new[] { 200, 240, 280, 320, 360, 400 }, 220, 2400, 0, 1, "Freeze", "Disk", "MachineGun"),
                 Car("Buggy", 8000, 9, 450, new[] { 80, 95, 110, 125, 140, 160 }, 290, 800, 0.4f, 0.6f, "Electro", "Fire", "MachineGun"),
             };
             return cache;
@@ -123,9 +123,10 @@ namespace Example
             cw.explosionSound = Sound(Go("ExplosionSound", t), "explosion");
 
             // Wakes zombies from ~32 m ahead to ~12 m behind; CarWeapons detaches it and keeps it on the car's position.
+            // A low slab (under the car's projectiles, which fly higher), so only zombies' feet and obstacles reach it.
             // It carries the TreeActivator: trees it leaves behind lose their physics.
             var waker = Go("TriggerForZombies", t, default, 21);
-            Box(waker, new Vector3(24, 4, 44), true, new Vector3(0, 2, 10));
+            Box(waker, new Vector3(24, 0.5f, 44), true, new Vector3(0, 0.25f, 10));
             waker.AddComponent<TreeActivator>();
 
             for (int i = 0; i < 4; i++)
@@ -190,14 +191,16 @@ namespace Example
             return mount;
         }
 
-        // Rockets, saw disks and electro balls: trigger bodies on layer 2 pushed forward by a ConstantForce.
+        // Rockets, saw disks and electro balls: trigger bodies on layer 2 pushed forward by a ConstantForce; the rocket's and
+        // the ball's boxes sit 0.6 m and more above the ground, clear of the car's TriggerForZombies slab.
         static GameObject Projectile(string kind)
         {
             var p = Go(kind, null, default, 2);
             var rb = p.AddComponent<Rigidbody>();
             rb.mass = 1; rb.useGravity = kind == "Disk";
             p.AddComponent<ConstantForce>().relativeForce = new Vector3(0, 0, kind == "Disk" ? 40 : 80);
-            Box(p, new Vector3(0.6f, 0.6f, 0.6f), true, new Vector3(0, 0.3f, 0));
+            Box(p, kind == "ElectroBall" ? new Vector3(1.2f, 1.6f, 1.2f) : new Vector3(0.6f, 0.6f, 0.6f), true,
+                new Vector3(0, kind == "Rocket" ? 0.9f : kind == "Disk" ? 0.3f : -0.6f, 0));
             Add<MeshRenderer>("Model", p.transform);
             if (kind == "Rocket")
             {

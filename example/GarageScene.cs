@@ -55,13 +55,13 @@ namespace Example
                 t.GetComponent<Button>().onClick.AddListener(() => { upPanel.OpenClosed(true); garage.OpenUpgradePanel(t); });
                 Ui.Text("Description", t, Descriptions[i]);
                 Ui.Text("Price", t, "0");
-                Progress(t);
+                Progress(t, UpgradeKeys[i] == "Armor" ? 3 : 5);
                 Ui.Image("Image", t, Ui.Sprite(UpgradeKeys[i]));
             }
             Ui.Text("Name", up);
             Ui.Text("Description", up);
             Ui.Text("Price", up, "0");
-            Progress(up);
+            Progress(up, 5);
             Ui.Image("Image", up);
             Ui.Button("By", up);
             Ui.Button("CloseUpgrade", up, () => { garage.CloseUpgradePanel(); upPanel.OpenClosed(false); });
@@ -210,12 +210,12 @@ namespace Example
             Ui.Button("Exit", t, settings.Exit);
         }
 
-        // An upgrade level bar: five indicators, each with one fill child.
-        static void Progress(Transform parent)
+        // An upgrade level bar: one indicator a level (armour has its three pieces), each with one fill child.
+        static void Progress(Transform parent, int levels)
         {
             var bar = Ui.Add<ProgressBarUpgrade>("Progress", parent);
-            bar.allIndicator = new GameObject[5];
-            for (int i = 0; i < 5; i++)
+            bar.allIndicator = new GameObject[levels];
+            for (int i = 0; i < levels; i++)
             {
                 bar.allIndicator[i] = Ui.Obj("Indicator" + (i + 1), bar.transform);
                 Ui.Obj("Fill", bar.allIndicator[i].transform, false).AddComponent<Image>();

@@ -47,7 +47,7 @@ namespace Example
         }
 
         // A zombie on layer 10: trigger capsule, body, sounds and effects; a sleeping one waits for the car's TriggerForZombies.
-        static Zombie Zombie(Transform parent, Vector3 pos, bool sleeping, bool chaser, float speed = 3, int damage = 5, float strength = 0.8f)
+        static Zombie Zombie(Transform parent, Vector3 pos, bool sleeping, bool chaser, float speed = 3, int damage = 6, float strength = 0.8f)
         {
             var g = Go("Zombie", parent, pos, 10);
             var t = g.transform;
@@ -179,7 +179,7 @@ namespace Example
             var extra = Go("ExtraLevelOnly", level, default, 0, false);
             gm.activeNonExtraLevel = normal; gm.activeOnlyForExtraLevel = extra;
             foreach (var (name, pos, size, state) in new[] { ("Finish", new Vector3(0, 0, finishZ), new Vector3(30, 10, 4), GameManager.GameEndState.Finish),
-                ("Water", new Vector3(-30, 0, 100), new Vector3(20, 2, 40), GameManager.GameEndState.Drowned) })
+                ("Water", new Vector3(-16, 0, 100), new Vector3(20, 2, 40), GameManager.GameEndState.Drowned) })
             {
                 var f = Solid(name, name == "Finish" ? normal.transform : level, pos, 0, size, true).AddComponent<FinishPos>();
                 f.gameManager = gm; f.endState = state;
@@ -199,26 +199,26 @@ namespace Example
             Dot(zs, new Vector3(0, 0, 50), zombiePrefab);
             Zombie(zs, new Vector3(0, 0, 70), false, false);
             Zombie(zs, new Vector3(-0.8f, 0, 72), false, false);
-            var runner = Zombie(zs, new Vector3(15, 0, 95), false, true, 5);
+            var runner = Zombie(zs, new Vector3(6, 0, 140), false, true, 5);
             runner.zombieType = global::Zombie.ZombieType.Runer;
             var zr = runner.gameObject.AddComponent<ZombieRunner>();
             zr.navMeshAgent = runner.navMeshAgent; zr.animator = runner.GetComponent<Animator>();
             Zombie(zs, new Vector3(3, 0, 101), false, false);
             Zombie(zs, new Vector3(-3, 0, 99), false, false);
             Zombie(zs, new Vector3(0, 0, 110), true, false);
-            Zombie(zs, new Vector3(0, 0, 145), true, true, 2, 12, 0.5f);
+            Zombie(zs, new Vector3(0, 0, 145), true, true, 2, 25, 0.5f);
 
             // Obstacles: barrel, crate, debris, spark rail, zombie hand, toxic zone, trees (their physics goes when the car's
             // TriggerForZombies, which carries the TreeActivator, leaves them behind).
             var ob = Go("Obstacles", level).transform;
             foreach (var b in new[] { Solid("Barrel", ob, new Vector3(0, 0, 100), 0, new Vector3(1.2f, 1.5f, 1.2f), true).AddComponent<ObstaclesExplosion>(), eb })
             {
-                b.overlapRadius = 6; b.force = 8000; b.explosionRadius = 20; b.particle = bang; b.shakeIntensity = 5; b.shakeTimer = 0.5f;
+                b.overlapRadius = 6; b.force = 6000; b.explosionRadius = 12; b.particle = bang; b.shakeIntensity = 5; b.shakeTimer = 0.5f;
             }
             Solid("Crate", ob, new Vector3(0, 0, 60), 0, new Vector3(1.5f, 1.5f, 1.5f), true).AddComponent<ObstacleDestroy>().particle = crumbs;
             Solid("Debris", ob, new Vector3(0.5f, 0, 80), 23, new Vector3(1, 0.6f, 1), true);
             Solid("SparkRail", ob, new Vector3(1.2f, 0, 121), 17, new Vector3(0.6f, 1, 6), false).AddComponent<ObstacleParticleSpawn>().particle = railSparks;
-            var hand = Solid("ZombieHand", ob, new Vector3(0.3f, 0, 130), 12, new Vector3(0.4f, 1, 0.4f), false);
+            var hand = Solid("ZombieHand", ob, new Vector3(0.9f, 0, 128), 12, new Vector3(0.4f, 1, 0.4f), false);
             hand.AddComponent<Rigidbody>().mass = 5;
             hand.AddComponent<ZombieHand>();
             Solid("ToxicZone", ob, new Vector3(0, 0, 137), 19, new Vector3(12, 3, 14), true);
