@@ -360,7 +360,7 @@ public class GameManager : MonoBehaviour
                 PlayerPrefs.SetFloat("MaxRecord" + SceneManager.GetActiveScene().name, finishPanel.Find("MaxRecord").GetComponent<Slider>().maxValue - record);
             }
 
-            totalMoney = (int)((timer * levelRewards.time) + (distance * levelRewards.distance) + (killZombies * levelRewards.zombie) + (airTime * levelRewards.airTime));
+            totalMoney = (int)(timer * levelRewards.time) + (int)(distance * levelRewards.distance) + (int)(killZombies * levelRewards.zombie) + (int)(airTime * levelRewards.airTime);
             StaticScript.lastClaimedMoney = totalMoney;
 
             // Splits the progress into 50 equal steps for the fill animation. For example, 380 /
