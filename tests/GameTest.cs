@@ -12,6 +12,7 @@ public abstract class GameTest
     {
         EngineHost.Reset();
         Debug.Errors.Clear();
+        Random.InitState(1);
         StaticScript.firstStart = false;
         StaticScript.extraLevel = false;
         StaticScript.curLevelName = "";
