@@ -15,7 +15,8 @@ namespace Steamworks
         static readonly HashSet<string> set = new HashSet<string>(), stored = new HashSet<string>();
         public static bool SetAchievement(string pchName) { set.Add(pchName); return true; }
         public static bool StoreStats() { stored.UnionWith(set); return true; }
-        public static bool GetAchievement(string pchName, out bool pbAchieved) { pbAchieved = set.Contains(pchName); return true; }
+        // An achievement counts once StoreStats has stored it.
+        public static bool GetAchievement(string pchName, out bool pbAchieved) { pbAchieved = stored.Contains(pchName); return true; }
     }
 
     public static class SteamFriends
