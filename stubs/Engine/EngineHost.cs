@@ -44,16 +44,16 @@ namespace UnityEngine
             pendingScene = name;
         }
 
-        public static void Build(Action builder)
+        // Runs a scene builder with lifecycle calls held back, then wakes what it made that is active.
+        static void Build(Action builder)
         {
-            bool was = building;
-            building = true;
             var before = new HashSet<GameObject>(allObjects);
+            building = true;
             try { builder(); }
-            finally { building = was; }
-            if (was) return;
-            foreach (var root in sceneRoots.ToList()) if (root && !before.Contains(root)) ActivateTree(root);
-            foreach (var g in allObjects.ToList()) if (g && !before.Contains(g) && g.transform.parent != null && before.Contains(g.transform.parent.gameObject) && g.activeInHierarchy) ActivateTree(g);
+            finally { building = false; }
+            foreach (var g in allObjects.Where(g => !before.Contains(g)).ToList())
+                foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
+                    if (mb && g.activeInHierarchy) mb.Activate();
         }
 
         public static void Frame()
