@@ -31,4 +31,12 @@ public abstract class GameTest
     protected static string Do(params string[] lines) => string.Join("\n", lines.Select(Host.Execute));
 
     protected static T Find<T>() where T : Object => Object.FindObjectsOfType<T>().First();
+
+    /// Runs commands that must all succeed.
+    protected static void Ok(params string[] lines) => Assert.DoesNotContain("error", Do(lines));
+
+    protected static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+    /// The active object of that name, or null.
+    protected static GameObject Obj(string name) => EngineHost.Live<Transform>().FirstOrDefault(t => t.name == name)?.gameObject;
 }

@@ -12,13 +12,10 @@ using I2.Loc;
 public class GarageTests : GameTest
 {
     static Garage G => Find<Garage>();
-    static string Scene => SceneManager.GetActiveScene().name;
     static int Pref(string k) => PlayerPrefs.GetInt(k);
     static string Txt(Transform t, string path) => t.Find(path).GetComponent<Text>().text;
     static Button Btn(Transform t, string path) => t.Find(path).GetComponent<Button>();
-    static GameObject Obj(string name) => EngineHost.Live<Transform>().First(t => t.name == name).gameObject;
     static string Tut => Find<Tutorial>().tutorialPanel.activeSelf ? Find<Tutorial>().tutorialText.text : null;
-    static void Ok(params string[] lines) => Assert.DoesNotContain("error", Do(lines));
     static void Prefs(params (string k, int v)[] p) { foreach (var (k, v) in p) PlayerPrefs.SetInt(k, v); PlayerPrefs.SetInt("CurData", DateTime.Now.Day); }
     static void Back() { SceneManager.LoadScene("Garage"); EngineHost.Frame(); }
     static float Db(string key) { Find<Settings>().audioMixer.audioMixer.GetFloat(key, out var v); return v; }

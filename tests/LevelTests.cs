@@ -13,19 +13,17 @@ public class LevelTests : GameTest
     static GameManager Gm => Find<GameManager>();
     static PlayerSpawner Ps => Find<PlayerSpawner>();
     static float Shake => Find<CinemachineVirtualCamera>().GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>().m_AmplitudeGain;
-    static GameObject Obj(string n) => EngineHost.Live<Transform>().FirstOrDefault(t => t.name == n)?.gameObject;
     static Zombie ZombieAt(float x, float z) => EngineHost.Live<Zombie>().First(c => c.transform.position == new Vector3(x, 0, z));
     static string End(string term) => LocalizationManager.GetTranslation(term).ToUpper();
 
     // Enters Level-1 from the garage with the car's upgrade levels saved as earlier play would have.
     static CarsStats Enter(string car, params (string k, int v)[] ups)
     {
-        Random.InitState(1);
         foreach (var k in Example.GarageScene.UpgradeKeys) PlayerPrefs.SetInt(car + k, 0);
         foreach (var (k, v) in ups) PlayerPrefs.SetInt(car + k, v);
         if (car != "Nautilus") { PlayerPrefs.SetInt(car + "open", 1); PlayerPrefs.SetString("LastCar", car); }
         Launch();
-        Assert.DoesNotContain("error", Do("click Levels", "click Level-1", "wait 0.02"));
+        Ok("click Levels", "click Level-1", "wait 0.02");
         return StaticScript.curCarForLevel.GetComponent<CarsStats>();
     }
 

@@ -7,12 +7,10 @@ using Xunit;
 public class RunTests : GameTest
 {
     static GameManager G => Find<GameManager>();
-    static string Scene => SceneManager.GetActiveScene().name;
     static Transform P => G.finishPanel;
     static string Tx(string n) => P.Find(n).GetComponent<Text>().text;
     static Slider Sl(string n) => P.Find(n).GetComponent<Slider>();
     static bool On(string n) => P.Find(n).gameObject.activeSelf;
-    static void Ok(params string[] l) => Assert.DoesNotContain("error", Do(l));
     static int Money => PlayerPrefs.GetInt("Money");
     static readonly string[] Results = { "FinishText", "TimeResult", "DistanceResult", "KillZombiesResult", "AirTimeResult", "TimeReward", "DistanceReward",
         "KillZombiesReward", "AirTimeReward", "TotalRewardMoney", "TimeResultAdd", "DistanceResultAdd", "KillZombiesResultAdd", "AirTimeResultAdd" };

@@ -165,7 +165,6 @@ namespace UnityEngine
                     .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
             return methods[(type, name)] = m;
         }
-        internal bool Has(string name) => Find(GetType(), name) != null;
         internal void Message(string name, object arg = null)
         {
             var m = Find(GetType(), name);
