@@ -1,9 +1,6 @@
 // Builds the Garage scene in code from the game's own components; blank placeholders stand in for the art.
 using System;
 using UnityEngine;
-using UnityEngine.Audio;
-using UnityEngine.Rendering;
-using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
 
 namespace Example
@@ -140,10 +137,7 @@ namespace Example
             lo.mainCamera = new GameObject("MainCamera");
             lo.startCar = prefabs[0];
 
-            var tut = new GameObject("Tutorial").AddComponent<Tutorial>();
-            tut.tutorialPanel = Ui.Obj("TutorialPanel", c, false);
-            tut.tutorialText = Ui.Text("TutorialText", tut.tutorialPanel.transform);
-            Ui.Button("TutorialNext", tut.tutorialPanel.transform, tut.Next);
+            Ui.Tutorial(null, c);
 
             // Rating: star buttons light their star images; the reward pays once stars are chosen.
             var rp = Ui.Panel("Rating", c, false);
@@ -172,29 +166,11 @@ namespace Example
 
         static void BuildSettings(Garage garage, Transform c)
         {
-            var settings = new GameObject("Settings", typeof(Volume)).AddComponent<Settings>();
-            settings.volumeProfiles = new[] { new VolumeProfile { name = "PostLow" }, new VolumeProfile { name = "PostHigh" } };
-            string[] q = { "Low", "Medium", "High" };
-            settings.universalRenderPipelines = Array.ConvertAll(q, n => new UniversalRenderPipelineAsset { name = n });
-            settings.audioMixer = new AudioMixerGroup { name = "Master", audioMixer = new AudioMixer { name = "Mixer" } };
             var p = Ui.Panel("SettingsPanel", c, false);
             var t = p.transform;
+            var settings = Ui.Settings(null, t);
             Ui.Button("SettingsOpen", c, () => { p.OpenClosed(true); settings.OpenSettingsMenu(); });
             Ui.Button("SettingsClose", t, () => { settings.CloseSettingsMenu(); p.OpenClosed(false); });
-            // Quality toggles act as one toggle group: turning one on turns the others off.
-            settings.toggles = new Toggle[3];
-            for (int i = 0; i < 3; i++)
-            {
-                int n = i;
-                settings.toggles[i] = Ui.Toggle("Quality" + q[i], t, on =>
-                {
-                    if (!on) return;
-                    foreach (var o in settings.toggles) if (o != settings.toggles[n]) o.isOn = false;
-                    settings.SetSettings(n);
-                });
-            }
-            settings.music = Ui.Slider("MusicVolume", t, 0, 1, settings.SetMusicVolume);
-            settings.sound = Ui.Slider("EffectsVolume", t, 0, 1, settings.SetOtherVolume);
             settings.version = Ui.Text("Version", t, "1.0");
             foreach (var lang in new[] { "English", "Russian", "Deutsch" })
             {

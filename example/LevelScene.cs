@@ -4,8 +4,6 @@ using System.Linq;
 using Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Audio;
-using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using static Example.Cars;
@@ -153,26 +151,15 @@ namespace Example
             gm.ADSButtonX2 = Ui.Button("ADSButtonX2", fp).gameObject;
 
             // Settings, and the pause menu's give-up, restart, main-menu, quality and volume controls.
-            var setObj = Go("Settings", level);
-            setObj.AddComponent<Volume>();
-            var settings = setObj.AddComponent<Settings>();
-            settings.volumeProfiles = new[] { new VolumeProfile { name = "Low" }, new VolumeProfile { name = "High" } };
-            settings.audioMixer = new AudioMixerGroup { audioMixer = new AudioMixer() };
             var pause = Ui.Obj("PauseMenu", canvas, false);
             var pt = pause.transform;
+            var settings = Ui.Settings(level, pt);
             Ui.Button("Pause", hud, () => pause.SetActive(true));
             Ui.Button("Resume", pt, () => pause.SetActive(false));
             Ui.Button("GiveUp", pt, gm.Aga);
             Ui.Button("Restart", pt, settings.ReloadRace);
             Ui.Button("MainMenu", pt, settings.MainMenu);
-            settings.toggles = Enumerable.Range(0, 3).Select(i => Ui.Toggle("Quality" + i, pt, on => { if (on) settings.SetSettings(i); })).ToArray();
-            settings.music = Ui.Slider("Music", pt, 0, 1, settings.SetMusicVolume);
-            settings.sound = Ui.Slider("Sound", pt, 0, 1, settings.SetOtherVolume);
-
-            var tutorial = Go("Tutorial", level).AddComponent<Tutorial>();
-            tutorial.tutorialPanel = Ui.Obj("TutorialPanel", canvas, false);
-            tutorial.tutorialText = Ui.Text("TutorialText", tutorial.tutorialPanel.transform);
-            Ui.Button("Next", tutorial.tutorialPanel.transform, tutorial.Next);
+            Ui.Tutorial(level, canvas);
 
             // The finish (normal runs only: a bonus run ends on its timer) and a pond off the road.
             var normal = Go("NormalLevelOnly", level);

@@ -1,6 +1,9 @@
 // Compact builders for the example scenes' UI objects and blank art placeholders.
 using System;
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
 
 namespace Example
@@ -42,6 +45,44 @@ namespace Example
             var t = Add<Toggle>(name, parent);
             if (onChange != null) t.onValueChanged.AddListener(onChange);
             return t;
+        }
+
+        // The Settings object with its post-process Volume and mixer; its quality toggles (one group) and volume sliders go under controls.
+        public static Settings Settings(Transform parent, Transform controls)
+        {
+            var go = new GameObject("Settings", typeof(Volume));
+            go.transform.SetParent(parent, false);
+            var settings = go.AddComponent<Settings>();
+            settings.volumeProfiles = new[] { new VolumeProfile { name = "PostLow" }, new VolumeProfile { name = "PostHigh" } };
+            string[] q = { "Low", "Medium", "High" };
+            settings.universalRenderPipelines = Array.ConvertAll(q, n => new UniversalRenderPipelineAsset { name = n });
+            settings.audioMixer = new AudioMixerGroup { name = "Master", audioMixer = new AudioMixer { name = "Mixer" } };
+            settings.toggles = new Toggle[3];
+            for (int i = 0; i < 3; i++)
+            {
+                int n = i;
+                settings.toggles[i] = Toggle("Quality" + q[i], controls, on =>
+                {
+                    if (!on) return;
+                    foreach (var o in settings.toggles) if (o != settings.toggles[n]) o.isOn = false;
+                    settings.SetSettings(n);
+                });
+            }
+            settings.music = Slider("MusicVolume", controls, 0, 1, settings.SetMusicVolume);
+            settings.sound = Slider("EffectsVolume", controls, 0, 1, settings.SetOtherVolume);
+            return settings;
+        }
+
+        // The Tutorial with its panel, text and Next button on the canvas.
+        public static Tutorial Tutorial(Transform parent, Transform canvas)
+        {
+            var go = new GameObject("Tutorial");
+            go.transform.SetParent(parent, false);
+            var tut = go.AddComponent<Tutorial>();
+            tut.tutorialPanel = Obj("TutorialPanel", canvas, false);
+            tut.tutorialText = Text("TutorialText", tut.tutorialPanel.transform);
+            Button("TutorialNext", tut.tutorialPanel.transform, tut.Next);
+            return tut;
         }
 
         public static Sprite Sprite(string name) => new Sprite { name = name };
