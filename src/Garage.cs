@@ -336,8 +336,6 @@ public class Garage : MonoBehaviour
     {
         StaticScript.lastGameADSActivete = false;
 
-        loadingPanel.SetActive(true);
-
         //задаем текущую сцену
         StaticScript.curLevelName = level.name;
 
@@ -362,6 +360,7 @@ public class Garage : MonoBehaviour
 
                 StaticScript.extraLevelCarName = level.Find("Text").GetComponent<Text>().text;
 
+                loadingPanel.SetActive(true);
                 StaticScript.extraLevel = true;
                 PlayerPrefs.SetInt("fuel", PlayerPrefs.GetInt("fuel") - 1);
                 //ссылку на сцену сохраняем в переменной, в обычной сцене ищем такую сцену
@@ -376,6 +375,7 @@ public class Garage : MonoBehaviour
         }
         else
         {
+            loadingPanel.SetActive(true);
             StaticScript.extraLevel = false;
             SceneManager.LoadSceneAsync(level.name);
         }

@@ -149,6 +149,7 @@ public class GarageTests : GameTest
         Ok("click Level-2E");
         Assert.Equal("Garage", Scene);
         Assert.True(G.notFuelPanel.activeSelf);
+        Assert.False(G.loadingPanel.activeSelf);
         Assert.Equal(LocalizationManager.GetTranslation("Tutorial-11"), Tut);
         Ok("click FuelAd");
         Assert.Equal((1, "1/3"), (Pref("fuel"), G.fuelCount.text));
