@@ -97,7 +97,8 @@ namespace Example
                 for (int p = 0; p < 3; p++) Add<MeshRenderer>("Plate" + p, a.transform, new Vector3(p - 1, 0.5f, 1.5f - 1.5f * i));
                 return a;
             }).ToArray();
-            s.wheelsObj = "ABC".Select((c, i) =>
+            // A wheel set for each Wheels level, 0 to 5.
+            s.wheelsObj = "ABCDEF".Select((c, i) =>
             {
                 var w = Go("Wheels" + c, t, default, 0, i == 0);
                 for (int p = 0; p < 4; p++) Add<MeshRenderer>("Rim" + p, w.transform);
@@ -105,7 +106,8 @@ namespace Example
             }).ToArray();
             s.weaponObj = weapons.Select((k, i) => Weapon(t, k, i)).ToArray();
 
-            var turbo = Go("Turbo", t, new Vector3(0, 0.8f, -2), 0, false);
+            // Named so that its play-once key (car name + object name) is no upgrade's save key.
+            var turbo = Go("TurboParts", t, new Vector3(0, 0.8f, -2), 0, false);
             turbo.AddComponent<CarAtachementAnim>();
             for (int i = 0; i < 2; i++) Fx("Flame", Go("Exhaust" + (i + 1), turbo.transform, new Vector3(i - 0.5f, 0, -0.2f)).transform);
             s.turboObj = turbo;

@@ -71,21 +71,23 @@ namespace Example
             garage.spr_money = Ui.Sprite("money");
             garage.spr_part = Ui.Sprite("part");
             Ui.Button("OpenCar", open.transform, garage.OpenCar);
+            // The Levels button sits in a group that, as the upgrades, is shown only for an unlocked car.
+            var play = Ui.Panel("PlayGroup", c, true);
             garage.animationUiGroup = new GameObject("AnimationUiGroup");
             foreach (var name in new[] { "carOpen", "carNotOpen" })
             {
                 var a = garage.animationUiGroup.AddComponent<AnimationUiGroup>();
                 a.groupName = name;
-                a.animatorControllersForUi = new[] { ups, open };
-                a.activeState = new[] { name == "carOpen", name != "carOpen" };
+                a.animatorControllersForUi = new[] { ups, open, play };
+                a.activeState = new[] { name == "carOpen", name != "carOpen", name == "carOpen" };
             }
 
-            // Levels: Level-1 to Level-3 and the parts car's bonus level, locked until OpenLevelPanel.
+            // Levels: one for each level scene and the parts car's bonus level, locked until OpenLevelPanel.
             var lp = Ui.Panel("LevelPanel", c, false);
-            Ui.Button("Levels", c, () => { lp.OpenClosed(true); garage.OpenLevelPanel(); });
+            Ui.Button("Levels", play.transform, () => { lp.OpenClosed(true); garage.OpenLevelPanel(); });
             Ui.Button("CloseLevels", lp.transform, () => lp.OpenClosed(false));
-            garage.levels = new GameObject[3];
-            for (int i = 0; i < 3; i++) garage.levels[i] = LevelButton(garage, "Level-" + (i + 1), lp.transform);
+            garage.levels = new GameObject[Scenes.LevelCount];
+            for (int i = 0; i < Scenes.LevelCount; i++) garage.levels[i] = LevelButton(garage, "Level-" + (i + 1), lp.transform);
             garage.extraLevels = new[] { LevelButton(garage, "Level-2E", lp.transform) };
             Ui.Text("Text", garage.extraLevels[0].transform, prefabs[2].name);
 

@@ -194,6 +194,12 @@ namespace Example
             Zombie(zs, new Vector3(-3, 0, 99), false, false);
             Zombie(zs, new Vector3(0, 0, 110), true, false);
             Zombie(zs, new Vector3(0, 0, 145), true, true, 2, 25, 0.5f);
+            // A horde beside the road, off the straight line to the finish: it destroys a car with no Armor upgrade that
+            // steers into it.
+            for (int i = 0; i < 30; i++)
+            {
+                Zombie(zs, new Vector3(6 + 2 * (i % 5), 0, 16 + 2 * (i / 5)), false, false, 3, 25, 0.9f);
+            }
 
             // Obstacles: barrel, crate, debris, spark rail, zombie hand, toxic zone, trees (their physics goes when the car's
             // TriggerForZombies, which carries the TreeActivator, leaves them behind).

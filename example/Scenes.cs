@@ -5,10 +5,12 @@ namespace Example
 {
     public static class Scenes
     {
+        public const int LevelCount = 9;
+
         public static void Register()
         {
             EngineHost.RegisterScene("Garage", GarageScene.Build);
-            for (int i = 1; i <= 9; i++) EngineHost.RegisterScene("Level-" + i, LevelScene.Build);
+            for (int i = 1; i <= LevelCount; i++) EngineHost.RegisterScene("Level-" + i, LevelScene.Build);
         }
     }
 }

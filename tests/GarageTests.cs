@@ -79,7 +79,9 @@ public class GarageTests : GameTest
         Launch();
         SteamUserStats.GetAchievement("BigRig", out var before);
         Assert.False(before);
-        Ok("click NextCar", "click OpenCar", "wait 1");
+        Ok("click NextCar", "wait 1");
+        Assert.Contains("error", Do("click Levels"));
+        Ok("click OpenCar", "wait 1", "click Levels");
         Assert.Equal(("0", 0, 1, "BigRig"), (G.money.text, Pref("Money"), Pref("BigRigopen"), PlayerPrefs.GetString("LastOpenedCar")));
         Assert.True(SteamUserStats.GetAchievement("BigRig", out var got) && got);
         Assert.True(G.upgradeButtons.gameObject.activeSelf && !G.openCar.gameObject.activeSelf);
@@ -91,30 +93,31 @@ public class GarageTests : GameTest
     [Fact]
     public void Job4_UpgradePanel_BuyRaisesLevelAndStats_Max_NoMoney_CloseAnimatesOnce()
     {
-        Prefs(("Money", 1100), ("NautilusEngine", 4), ("NautilusWeapons", 1));
+        Prefs(("Money", 1300), ("NautilusEngine", 4), ("NautilusWheels", 5));
         Launch();
         var up = G.upgradePanel;
         var bar = up.Find("Progress").GetComponent<ProgressBarUpgrade>();
-        Ok("click Engine");
+        var s = G.curCar.GetComponent<CarsStats>();
+        Assert.Equal(new[] { 5 }, Enumerable.Range(0, s.wheelsObj.Length).Where(i => s.wheelsObj[i].activeSelf));
+        Ok("click Turbo", "click By", "click Engine");
         Assert.Equal(("Engine", "Engine torque", "1000", 4), (Txt(up, "Name"), Txt(up, "Description"), Txt(up, "Price"), bar.curLevel));
         Ok("click By");
-        var s = G.curCar.GetComponent<CarsStats>();
         Assert.Equal(("100", 5, 5, s.wheelTorqueLevels[5]), (G.money.text, Pref("NautilusEngine"), bar.curLevel, s.wheelTorque));
         Assert.Equal(("MAX", "Max"), (Txt(up, "Price"), Txt(G.upgradeButtons, "Engine/Price")));
         Assert.False(Btn(up, "By").interactable);
-        Ok("click Wheels");
+        Ok("click Transmission");
         Assert.Equal("200", Txt(up, "Price"));
         Assert.False(Btn(up, "By").interactable);
         Assert.Equal(Color.red, up.Find("Price").GetComponent<Text>().color);
-        var gun = s.weaponObj[0].transform.GetChild(0);
-        float y = gun.localPosition.y;
+        var exhaust = s.turboObj.transform.GetChild(0);
+        var at = exhaust.localPosition;
         Ok("click CloseUpgrade");
-        Assert.Equal(1, Pref("NautilusWeapon1"));
-        Assert.Equal(y + 1, gun.localPosition.y, 3);
+        Assert.Equal(1, Pref("NautilusTurboParts"));
+        Assert.Equal(1, Vector3.Distance(at, exhaust.localPosition), 3);
         Ok("wait 1");
-        Assert.Equal(y, gun.localPosition.y, 3);
-        Ok("click Wheels", "click CloseUpgrade");
-        Assert.Equal(y, gun.localPosition.y, 3);
+        Assert.Equal(0, Vector3.Distance(at, exhaust.localPosition), 3);
+        Ok("click Transmission", "click CloseUpgrade");
+        Assert.Equal(0, Vector3.Distance(at, exhaust.localPosition), 3);
     }
 
     [Fact]
@@ -142,10 +145,10 @@ public class GarageTests : GameTest
     [Fact]
     public void Job6_LevelsUnlock_NormalLevelLoads_BonusWithoutFuelShowsNoFuel_AdGivesOne()
     {
-        Prefs(("Money", 0), ("fuel", 0), ("Level-1", 1));
+        Prefs(("Money", 0), ("fuel", 0), ("Level-1", 1), ("Level-2", 1), ("Level-3", 1));
         Launch();
         Ok("click Levels");
-        Assert.Equal(new[] { true, true, false, true }, G.levels.Concat(G.extraLevels).Select(l => l.GetComponent<Button>().interactable));
+        Assert.Equal("1111000001", string.Concat(G.levels.Concat(G.extraLevels).Select(l => l.GetComponent<Button>().interactable ? 1 : 0)));
         Ok("click Level-2E");
         Assert.Equal("Garage", Scene);
         Assert.True(G.notFuelPanel.activeSelf);
@@ -153,10 +156,12 @@ public class GarageTests : GameTest
         Assert.Equal(LocalizationManager.GetTranslation("Tutorial-11"), Tut);
         Ok("click FuelAd");
         Assert.Equal((1, "1/3"), (Pref("fuel"), G.fuelCount.text));
-        Ok("click Level-2");
-        Assert.Equal(("Level-2", "Level-2", false), (Scene, StaticScript.curLevelName, StaticScript.extraLevel));
+        Ok("click Level-4", "wait 0.02");
+        Assert.Equal(("Level-4", "Level-4", false), (Scene, StaticScript.curLevelName, StaticScript.extraLevel));
         Assert.Same(Example.Cars.Prefabs()[0], StaticScript.curCar);
         Assert.Equal(1, Pref("fuel"));
+        var hp = StaticScript.curCarForLevel.GetComponent<CarsStats>();
+        Assert.Equal((81, 100), (hp.hP, hp.hPLevels[0]));
     }
 
     [Fact]

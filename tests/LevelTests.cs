@@ -50,7 +50,7 @@ public class LevelTests : GameTest
         Assert.Equal("BigRig(Clone)", s.name);
         Assert.Equal(Ps.spawnPos.position, Car.position);
         Assert.Equal(new[] { true, true, false }, s.armorObj.Select(a => a.activeSelf));
-        Assert.Equal(new[] { false, true, false }, s.wheelsObj.Select(a => a.activeSelf));
+        Assert.Equal(new[] { false, true, false, false, false, false }, s.wheelsObj.Select(a => a.activeSelf));
         Assert.Equal(new[] { true, true, false }, s.weaponObj.Select(a => a.activeSelf));
         Assert.False(s.turboObj.activeSelf);
         Assert.True(Ps.fireButton.activeSelf && Ps.ammoElement.activeSelf && !Ps.turboButton.activeSelf);
@@ -122,6 +122,7 @@ public class LevelTests : GameTest
     [Fact]
     public void Job14_FireButtonFiresEachWeaponKindUntilReleased_SpendsSharedAmmo_HurtsOrFreezesZombies()
     {
+        Random.InitState(2);
         foreach (var (car, z, spenders, fx) in new[] { ("Nautilus", 40f, "Fire Rocket", "Fire"), ("BigRig", 58f, "Disk Freeze MachineGun", "Blood Ice"),
             ("Buggy", 52f, "Electro Fire MachineGun", "Blood Electro Fire") })
         {
@@ -177,6 +178,12 @@ public class LevelTests : GameTest
         Assert.Equal(3, EngineHost.Live<Rigidbody>().Count(r => r.name.StartsWith("Plate") && !r.transform.parent));
         Do("wait 2");
         Assert.Equal(bar.hp1.fillAmount, bar.hp2.fillAmount, 2);
+        // With no Armor upgrade, steering right into the horde beside the road destroys the car.
+        s = Enter("Nautilus");
+        Do("key <Keyboard>/w 1", "wait 1", "key <Keyboard>/d 1", "wait 0.4", "key <Keyboard>/d 0", "wait 2");
+        Assert.Equal((0, End("destroyed")), (s.hP, Gm.endGameText.text));
+        Do("wait 4");
+        Assert.True(Gm.finishPanel.gameObject.activeSelf);
     }
 
     [Fact]

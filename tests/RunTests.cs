@@ -49,7 +49,7 @@ public class RunTests : GameTest
     [Fact]
     public void Job19_BonusRun_CountdownPartsForBonusCarEachCatchSaved_TimeOutEnds()
     {
-        Random.InitState(19);
+        Random.InitState(2);
         PlayerPrefs.SetInt("Level-1", 1);
         PlayerPrefs.SetInt("Buggyparts", 12);
         Launch();
