@@ -24,6 +24,9 @@ public class GarageTests : GameTest
     public void Job1_FirstLaunchGoesToTutorialLevel_LaterLaunchShowsGarage()
     {
         Launch(later: false);
+        foreach (var car in G.allCarsPrefabs)
+            foreach (var key in new[] { "Wheels", "Weapons", "Armor", "Fuel", "Transmission", "Engine", "wheelBreakTorqueLevel", "Turbo" })
+                Assert.True(PlayerPrefs.HasKey(car.name + key) && PlayerPrefs.GetInt(car.name + key) == 0, car.name + key);
         Assert.True(G.loadingPanel.activeSelf);
         Assert.False(Find<LoadingPanel>().canvas.GetComponent<Canvas>().enabled);
         Ok("wait 4");
