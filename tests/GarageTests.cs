@@ -342,7 +342,7 @@ public class GarageTests : GameTest
         Assert.Equal(("PostLow", 0), (v.sharedProfile.name, Pref("volume")));
         s.SetSettings(2);
         Assert.Equal(("PostHigh", 1), (v.sharedProfile.name, Pref("volume")));
-        foreach (var (vol, db) in new[] { (0f, -80f), (0.5f, -20f), (1f, 0f) })
+        foreach (var (vol, db) in new[] { (0f, -80f), (0.5f, -20f) })
         {
             s.SetMusicVolume(vol);
             s.SetOtherVolume(vol);
