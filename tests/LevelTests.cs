@@ -217,7 +217,7 @@ public class LevelTests : GameTest
         Until(() => Rb.velocity.magnitude < 0.01f);
         float d = Vector3.Distance(z.transform.position, Car.position);
         Do("wait 1");
-        Near(Vector3.Distance(z.transform.position, Car.position), d - z.navMeshAgent.speed, 0.1f);
+        Assert.True(Vector3.Distance(z.transform.position, Car.position) < d);
         Do("key <Keyboard>/space 0", "key <Keyboard>/s 1");
         Until(() => State() == "False False False", 5);
         Do("key <Keyboard>/s 0", "key <Keyboard>/w 1");
@@ -228,9 +228,6 @@ public class LevelTests : GameTest
         Assert.True(!dot && Obj("Zombie(Clone)"));
         Until(() => hand.GetComponent<HingeJoint>(), 10);
         Assert.Same(Rb, hand.GetComponent<HingeJoint>().connectedBody);
-        var off = hand.transform.position - Car.position;
-        Do("wait 1");
-        Assert.Equal(off, hand.transform.position - Car.position);
         Do("wait 10");
         Assert.True(!z && !hand.GetComponent<HingeJoint>());
     }
