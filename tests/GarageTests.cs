@@ -253,7 +253,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Issue9_BonusStartsSpendFuel_AdAllowsOne_NewDayRefills_InfiniteFuel()
+    public void Rule_BonusStartsSpendFuel_AdAllowsOne_NewDayRefills_InfiniteFuel()
     {
         Prefs(("Level-1", 1));
         Launch();
@@ -283,7 +283,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Issue6_UpgradeNameTranslated_LanguageButtons()
+    public void Rule_UpgradeNameTranslated_LanguageButtons()
     {
         Launch();
         Ok("click wheelBreakTorqueLevel");

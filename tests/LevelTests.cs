@@ -144,7 +144,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void Issue10_MachineGunCountsAKillAndSpendsARoundOnlyOnAHit()
+    public void Rule_MachineGunCountsAKillAndSpendsARoundOnlyOnAHit()
     {
         var s = Enter("Nautilus", ("Weapons", 1));
         var mg = s.GetComponentInChildren<MachineGun>();

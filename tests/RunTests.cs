@@ -16,7 +16,7 @@ public class RunTests : GameTest
         "KillZombiesReward", "AirTimeReward", "TotalRewardMoney", "TimeResultAdd", "DistanceResultAdd", "KillZombiesResultAdd", "AirTimeResultAdd" };
 
     [Fact]
-    public void Job18_FinishShowsResultsUnlocksAndPays_GiveUpEndsDestroyed_Issue7TotalIsSumOfRewards()
+    public void Job18_FinishShowsResultsUnlocksAndPays_GiveUpEndsDestroyed_TotalIsSumOfRewards()
     {
         Random.InitState(18);
         Launch();
@@ -75,7 +75,7 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void Issue8_FuelOutThenGiveUpWithin3s_PanelStillFillsWithFuelTextsAndTotal()
+    public void Rules_FuelOutThenGiveUpWithin3s_PanelStillFillsWithFuelTextsAndTotal()
     {
         Random.InitState(8);
         Launch();
