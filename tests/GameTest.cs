@@ -24,7 +24,12 @@ public abstract class GameTest
     /// Launches the game; a later launch skips the loading panel and the tutorial level.
     protected static void Launch(bool later = true)
     {
-        if (later) { PlayerPrefs.SetInt("TutorialStart", 1); PlayerPrefs.SetInt("Nautilus", 1); StaticScript.firstStart = true; }
+        if (later)
+        {
+            PlayerPrefs.SetInt("TutorialStart", 1);
+            PlayerPrefs.SetInt("Nautilus", 1);
+            StaticScript.firstStart = true;
+        }
         Host.Start();
     }
 

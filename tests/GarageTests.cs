@@ -16,9 +16,25 @@ public class GarageTests : GameTest
     static string Txt(Transform t, string path) => t.Find(path).GetComponent<Text>().text;
     static Button Btn(Transform t, string path) => t.Find(path).GetComponent<Button>();
     static string Tut => Find<Tutorial>().tutorialPanel.activeSelf ? Find<Tutorial>().tutorialText.text : null;
-    static void Prefs(params (string k, int v)[] p) { foreach (var (k, v) in p) PlayerPrefs.SetInt(k, v); PlayerPrefs.SetInt("CurData", DateTime.Now.Day); }
-    static void Back() { SceneManager.LoadScene("Garage"); EngineHost.Frame(); }
-    static float Db(string key) { Find<Settings>().audioMixer.audioMixer.GetFloat(key, out var v); return v; }
+
+    static void Prefs(params (string k, int v)[] p)
+    {
+        foreach (var (k, v) in p)
+            PlayerPrefs.SetInt(k, v);
+        PlayerPrefs.SetInt("CurData", DateTime.Now.Day);
+    }
+
+    static void Back()
+    {
+        SceneManager.LoadScene("Garage");
+        EngineHost.Frame();
+    }
+
+    static float Db(string key)
+    {
+        Find<Settings>().audioMixer.audioMixer.GetFloat(key, out var v);
+        return v;
+    }
 
     [Fact]
     public void Job1_FirstLaunchGoesToTutorialLevel_LaterLaunchShowsGarage()

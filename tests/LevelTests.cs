@@ -19,16 +19,28 @@ public class LevelTests : GameTest
     // Enters Level-1 from the garage with the car's upgrade levels saved as earlier play would have.
     static CarsStats Enter(string car, params (string k, int v)[] ups)
     {
-        foreach (var k in Example.GarageScene.UpgradeKeys) PlayerPrefs.SetInt(car + k, 0);
-        foreach (var (k, v) in ups) PlayerPrefs.SetInt(car + k, v);
-        if (car != "Nautilus") { PlayerPrefs.SetInt(car + "open", 1); PlayerPrefs.SetString("LastCar", car); }
+        foreach (var k in Example.GarageScene.UpgradeKeys)
+            PlayerPrefs.SetInt(car + k, 0);
+        foreach (var (k, v) in ups)
+            PlayerPrefs.SetInt(car + k, v);
+        if (car != "Nautilus")
+        {
+            PlayerPrefs.SetInt(car + "open", 1);
+            PlayerPrefs.SetString("LastCar", car);
+        }
         Launch();
         Ok("click Levels", "click Level-1", "wait 0.02");
         return StaticScript.curCarForLevel.GetComponent<CarsStats>();
     }
 
     static void Near(float a, float b, float tol) => Assert.InRange(a, b - tol, b + tol);
-    static void Until(Func c, float max = 30) { for (int i = 0; i < max * 100 && !c(); i++) EngineHost.Frame(); Assert.True(c()); }
+
+    static void Until(Func c, float max = 30)
+    {
+        for (int i = 0; i < max * 100 && !c(); i++)
+            EngineHost.Frame();
+        Assert.True(c());
+    }
 
     // Gas until past z, then brake to a stop.
     static void StopPast(float z)
@@ -68,7 +80,9 @@ public class LevelTests : GameTest
         Near(Ps.turboTimerArrow.eulerAngles.z, 65, 1);
         Assert.Empty(Debug.Errors);
         // PlayerSpawner starts every mounted weapon, so the shared counter sums them all at the Weapons level.
-        var fz = s.GetComponentInChildren<FreezeGun>(); var rl = s.GetComponentInChildren<RocketLauncher>(); var mg = s.GetComponentInChildren<MachineGun>(true);
+        var fz = s.GetComponentInChildren<FreezeGun>();
+        var rl = s.GetComponentInChildren<RocketLauncher>();
+        var mg = s.GetComponentInChildren<MachineGun>(true);
         Assert.Equal((fz.ammoCounts[1] + rl.ammoCounts[1] + mg.ammoCounts[1]).ToString(), Ps.ammoCount.text);
     }
 
@@ -167,7 +181,15 @@ public class LevelTests : GameTest
         var bar = Ps.hpBar;
         float v = 0;
         Do("key <Keyboard>/w 1");
-        Until(() => { if (StaticScript.killedZombies == 0) { v = Rb.velocity.z; return false; } return true; });
+        Until(() =>
+        {
+            if (StaticScript.killedZombies == 0)
+            {
+                v = Rb.velocity.z;
+                return false;
+            }
+            return true;
+        });
         Assert.Equal(v * (1 - 0.2f * s.armorStrenght[2]), Rb.velocity.z, 2);
         Assert.Equal((114, 114 / 120f), (s.hP, bar.hp1.fillAmount));
         Assert.True(bar.hp2.fillAmount > bar.hp1.fillAmount);
