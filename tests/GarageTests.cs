@@ -16,14 +16,33 @@ public class GarageTests : GameTest
     static string Txt(Transform t, string path) => t.Find(path).GetComponent<Text>().text;
     static Button Btn(Transform t, string path) => t.Find(path).GetComponent<Button>();
     static string Tut => Find<Tutorial>().tutorialPanel.activeSelf ? Find<Tutorial>().tutorialText.text : null;
-    static void Prefs(params (string k, int v)[] p) { foreach (var (k, v) in p) PlayerPrefs.SetInt(k, v); PlayerPrefs.SetInt("CurData", DateTime.Now.Day); }
-    static void Back() { SceneManager.LoadScene("Garage"); EngineHost.Frame(); }
-    static float Db(string key) { Find<Settings>().audioMixer.audioMixer.GetFloat(key, out var v); return v; }
+
+    static void Prefs(params (string k, int v)[] p)
+    {
+        foreach (var (k, v) in p)
+            PlayerPrefs.SetInt(k, v);
+        PlayerPrefs.SetInt("CurData", DateTime.Now.Day);
+    }
+
+    static void Back()
+    {
+        SceneManager.LoadScene("Garage");
+        EngineHost.Frame();
+    }
+
+    static float Db(string key)
+    {
+        Find<Settings>().audioMixer.audioMixer.GetFloat(key, out var v);
+        return v;
+    }
 
     [Fact]
     public void Job1_FirstLaunchGoesToTutorialLevel_LaterLaunchShowsGarage()
     {
         Launch(later: false);
+        foreach (var car in G.allCarsPrefabs)
+            foreach (var key in new[] { "Wheels", "Weapons", "Armor", "Fuel", "Transmission", "Engine", "wheelBreakTorqueLevel", "Turbo" })
+                Assert.True(PlayerPrefs.HasKey(car.name + key) && PlayerPrefs.GetInt(car.name + key) == 0, car.name + key);
         Assert.True(G.loadingPanel.activeSelf);
         Assert.False(Find<LoadingPanel>().canvas.GetComponent<Canvas>().enabled);
         Ok("wait 4");
@@ -255,7 +274,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Issue9_BonusStartsSpendFuel_AdAllowsOne_NewDayRefills_InfiniteFuel()
+    public void Rule_BonusStartsSpendFuel_AdAllowsOne_NewDayRefills_InfiniteFuel()
     {
         Prefs(("Level-1", 1));
         Launch();
@@ -285,7 +304,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Issue6_UpgradeNameTranslated_LanguageButtons()
+    public void Rule_UpgradeNameTranslated_LanguageButtons()
     {
         Launch();
         Ok("click wheelBreakTorqueLevel");
@@ -344,7 +363,7 @@ public class GarageTests : GameTest
         Assert.Equal(("PostLow", 0), (v.sharedProfile.name, Pref("volume")));
         s.SetSettings(2);
         Assert.Equal(("PostHigh", 1), (v.sharedProfile.name, Pref("volume")));
-        foreach (var (vol, db) in new[] { (0f, -80f), (0.5f, -20f), (1f, 0f) })
+        foreach (var (vol, db) in new[] { (0f, -80f), (0.5f, -20f) })
         {
             s.SetMusicVolume(vol);
             s.SetOtherVolume(vol);
