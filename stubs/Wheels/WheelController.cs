@@ -41,16 +41,24 @@ namespace NWH.WheelController3D
                 w.spin += w.motorTorque / w.Inertia * dt;
                 if (w.grounded && w.body != null && !w.body.isKinematic)
                 {
-                    if (!cars.TryGetValue(w.body, out var list)) cars[w.body] = list = new List<WheelController>();
+                    if (!cars.TryGetValue(w.body, out var list))
+                    {
+                        list = new List<WheelController>();
+                        cars[w.body] = list;
+                    }
                     list.Add(w);
                 }
                 else
                 {
                     w.spin = Mathf.MoveTowards(w.spin, 0, Mathf.Abs(w.brakeTorque) / w.Inertia * dt);
-                    w.forwardFriction.speed = w.sideFriction.speed = 0;
+                    w.forwardFriction.speed = 0;
+                    w.sideFriction.speed = 0;
                 }
             }
-            foreach (var car in cars) Roll(car.Key, car.Value, dt);
+            foreach (var car in cars)
+            {
+                Roll(car.Key, car.Value, dt);
+            }
             return new HashSet<Rigidbody>(cars.Keys);
         }
 
@@ -80,8 +88,13 @@ namespace NWH.WheelController3D
                 w.sideFriction.speed = vlat;
                 side += Mathf.Max(0, w.sideFriction.forceCoefficient);
                 float z = bt.InverseTransformPoint(w.transform.position).z;
-                front = Mathf.Max(front, z); back = Mathf.Min(back, z);
-                if (w.steerAngle != 0) { steer += w.steerAngle; steered++; }
+                front = Mathf.Max(front, z);
+                back = Mathf.Min(back, z);
+                if (w.steerAngle != 0)
+                {
+                    steer += w.steerAngle;
+                    steered++;
+                }
             }
             float aMax = Grip * side / ws.Count * Physics.Gravity;
             dv -= right * Mathf.Clamp(vlat, -aMax * dt, aMax * dt);
