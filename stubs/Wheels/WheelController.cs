@@ -65,8 +65,9 @@ namespace NWH.WheelController3D
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z).normalized;
 
         // Each grounded wheel and its share of the body's mass roll together at one speed (braked toward 0) while the
-        // tyre's grip (Grip x forceCoefficient x g) can carry the impulse; beyond it the tyre slips. Side grip takes out
-        // sideways speed, and the steered wheels turn the body as a bicycle of the wheels' length would.
+        // tyre's grip (Grip x forceCoefficient x g) can carry the impulse; beyond it the tyre slips. The steered wheels
+        // turn the body as a bicycle of the wheels' length would; the velocity does not turn with it, and side grip
+        // takes out only what it can of the sideways speed each step, so a turn that asks more than grip gives slides.
         static void Roll(Rigidbody body, List<WheelController> ws, float dt)
         {
             var bt = body.transform;
@@ -100,8 +101,8 @@ namespace NWH.WheelController3D
             dv -= right * Mathf.Clamp(vlat, -aMax * dt, aMax * dt);
             if (steered > 0)
             {
-                float vfwd = Vector3.Dot(v, Flat(bt.forward)), lim = aMax / Mathf.Max(Mathf.Abs(vfwd), 0.1f);
-                float yaw = Mathf.Clamp(vfwd * (float)Math.Tan(steer / steered / Rad2Deg) / Mathf.Max(front - back, 1), -lim, lim);
+                float vfwd = Vector3.Dot(v, Flat(bt.forward));
+                float yaw = vfwd * (float)Math.Tan(steer / steered / Rad2Deg) / Mathf.Max(front - back, 1);
                 bt.rotation = Quaternion.Euler(0, yaw * dt * Rad2Deg, 0) * bt.rotation;
             }
             body.velocity = v + dv;
