@@ -107,9 +107,10 @@ public class LevelTests : GameTest
         Assert.True(Car.position.x > 0.2f);
         Do("key <Keyboard>/s 1", "wait 1");
         Assert.True(Vector3.Dot(Rb.velocity, Car.forward) < -1);
-        // Full steer at top speed asks more than the tyres' side grip gives: the car slides, lays a black trail and circles until the fuel runs out.
+        // Full steer at top speed asks more than the tyres' side grip gives: the car slides, lays a black trail, skids
+        // audibly and circles until the fuel runs out.
         Do("key <Keyboard>/s 0", "press Gas", "wait 3", "press Right");
-        Until(() => cc.wheelsF.Concat(cc.wheelsR).Any(w => w.lineBlack.emitting), 1);
+        Until(() => cc.wheelsF.Concat(cc.wheelsR).Any(w => w.lineBlack.emitting) && cc.wheelSound.isPlaying, 1);
         Until(() => Gm.endGameText.text != "", 60);
         Assert.Equal(End("ЗАКОНЧИЛОСЬ ТОПЛИВО"), Gm.endGameText.text);
         Assert.True(s.fuel < 0 && !cc.driveEnabled);

@@ -68,6 +68,7 @@ namespace NWH.WheelController3D
         // tyre's grip (Grip x forceCoefficient x g) can carry the impulse; beyond it the tyre slips. The steered wheels
         // turn the body as a bicycle of the wheels' length would; the velocity does not turn with it, and side grip
         // takes out only what it can of the sideways speed each step, so a turn that asks more than grip gives slides.
+        // Each wheel reports the body's sideways speed across its own (steered) heading.
         static void Roll(Rigidbody body, List<WheelController> ws, float dt)
         {
             var bt = body.transform;
@@ -86,7 +87,7 @@ namespace NWH.WheelController3D
                 w.spin = (Mathf.Abs(need) <= cap ? roll : Mathf.MoveTowards(u - j / rim, 0, brake / rim)) / r;
                 dv += f * (j / body.mass);
                 w.forwardFriction.speed = vf;
-                w.sideFriction.speed = vlat;
+                w.sideFriction.speed = Vector3.Dot(v, Vector3.Cross(Vector3.up, f));
                 side += Mathf.Max(0, w.sideFriction.forceCoefficient);
                 float z = bt.InverseTransformPoint(w.transform.position).z;
                 front = Mathf.Max(front, z);
