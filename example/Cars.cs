@@ -14,8 +14,13 @@ namespace Example
         // Built once under EngineHost.PrefabRoot; rebuilt when EngineHost.Reset destroyed them.
         public static GameObject[] Prefabs()
         {
-            if (cache != null && cache.All(c => c)) return cache;
-            blood = Fx("BloodDecal"); sparks = Fx("Sparks"); boom = Fx("RocketExplosion");
+            if (cache != null && cache.All(c => c))
+            {
+                return cache;
+            }
+            blood = Fx("BloodDecal");
+            sparks = Fx("Sparks");
+            boom = Fx("RocketExplosion");
             cache = new[]
             {
                 Car("Nautilus", 5000, 3, 600, new[] { 100, 120, 140, 160, 180, 200 }, 250, 1000, 0.5f, 0.5f, "MachineGun", "Rocket", "Fire"),
@@ -32,7 +37,10 @@ namespace Example
             g.transform.SetParent(parent ? parent : EngineHost.PrefabRoot, false);
             g.transform.localPosition = pos;
             g.layer = layer;
-            if (!active) g.SetActive(false);
+            if (!active)
+            {
+                g.SetActive(false);
+            }
             return g;
         }
 
@@ -54,7 +62,10 @@ namespace Example
         internal static BoxCollider Box(GameObject g, Vector3 size, bool trigger, Vector3 center = default, bool enabled = true)
         {
             var b = g.AddComponent<BoxCollider>();
-            b.size = size; b.center = center; b.isTrigger = trigger; b.enabled = enabled;
+            b.size = size;
+            b.center = center;
+            b.isTrigger = trigger;
+            b.enabled = enabled;
             return b;
         }
 
@@ -66,14 +77,20 @@ namespace Example
             var root = Go(name, null, default, 9);
             var t = root.transform;
             var rb = root.AddComponent<Rigidbody>();
-            rb.isKinematic = true; rb.mass = mass;
+            rb.isKinematic = true;
+            rb.mass = mass;
             root.AddComponent<ConstantForce>();
             Box(root, new Vector3(2, 1.2f, 4.2f), false, new Vector3(0, 1, 0));
 
             var s = root.AddComponent<CarsStats>();
-            s.price = price; s.carForLevel = forLevel;
-            s.wheelSteringAngle = 30; s.steringSpeed = 0.1f; s.turboSpeed = (int)(mass * 6);
-            s.wheelDriveF = driveF; s.wheelDriveR = driveR; s.centerOfMass = new Vector3(0, 0.4f, 0);
+            s.price = price;
+            s.carForLevel = forLevel;
+            s.wheelSteringAngle = 30;
+            s.steringSpeed = 0.1f;
+            s.turboSpeed = (int)(mass * 6);
+            s.wheelDriveF = driveF;
+            s.wheelDriveR = driveR;
+            s.centerOfMass = new Vector3(0, 0.4f, 0);
             s.hPLevels = hp;
             s.armorStrenght = new[] { 0.4f, 0.6f, 0.8f, 1f };
             s.fuelLevels = Steps(40f, 12f);
@@ -81,7 +98,11 @@ namespace Example
             s.wheelSpeedLevels = Steps(rpm, 30);
             s.wheelTorqueLevels = Steps(torque, torque / 5);
             s.wheelBreakTorqueLevels = Steps(torque * 1.5f, torque * 0.2f);
-            s.hP = hp[0]; s.fuel = s.fuelLevels[0]; s.wheelSpeed = rpm; s.wheelTorque = torque; s.wheelBreakTorque = torque * 1.5f;
+            s.hP = hp[0];
+            s.fuel = s.fuelLevels[0];
+            s.wheelSpeed = rpm;
+            s.wheelTorque = torque;
+            s.wheelBreakTorque = torque * 1.5f;
 
             var body = Add<MeshRenderer>("Body", t, new Vector3(0, 1, 0));
             var color = root.AddComponent<CarColor>();
@@ -94,14 +115,20 @@ namespace Example
             {
                 var a = Go("Armor" + (i + 1), t, new Vector3(0, 1 + 0.2f * i, 0), 0, false);
                 a.AddComponent<CarAtachementAnim>();
-                for (int p = 0; p < 3; p++) Add<MeshRenderer>("Plate" + p, a.transform, new Vector3(p - 1, 0.5f, 1.5f - 1.5f * i));
+                for (int p = 0; p < 3; p++)
+                {
+                    Add<MeshRenderer>("Plate" + p, a.transform, new Vector3(p - 1, 0.5f, 1.5f - 1.5f * i));
+                }
                 return a;
             }).ToArray();
             // A wheel set for each Wheels level, 0 to 5.
             s.wheelsObj = "ABCDEF".Select((c, i) =>
             {
                 var w = Go("Wheels" + c, t, default, 0, i == 0);
-                for (int p = 0; p < 4; p++) Add<MeshRenderer>("Rim" + p, w.transform);
+                for (int p = 0; p < 4; p++)
+                {
+                    Add<MeshRenderer>("Rim" + p, w.transform);
+                }
                 return w;
             }).ToArray();
             s.weaponObj = weapons.Select((k, i) => Weapon(t, k, i)).ToArray();
@@ -109,19 +136,24 @@ namespace Example
             // Named so that its play-once key (car name + object name) is no upgrade's save key.
             var turbo = Go("TurboParts", t, new Vector3(0, 0.8f, -2), 0, false);
             turbo.AddComponent<CarAtachementAnim>();
-            for (int i = 0; i < 2; i++) Fx("Flame", Go("Exhaust" + (i + 1), turbo.transform, new Vector3(i - 0.5f, 0, -0.2f)).transform);
+            for (int i = 0; i < 2; i++)
+            {
+                Fx("Flame", Go("Exhaust" + (i + 1), turbo.transform, new Vector3(i - 0.5f, 0, -0.2f)).transform);
+            }
             s.turboObj = turbo;
 
             var cc = root.AddComponent<CarControll>();
             cc.engineSound = Sound(root, "engine", false);
             cc.wheelSound = Sound(root, "skid");
-            cc.engineStandartPitch = 0.8f; cc.engineAddPitch = 1.2f;
+            cc.engineStandartPitch = 0.8f;
+            cc.engineAddPitch = 1.2f;
 
             var cw = root.AddComponent<CarWeapons>();
             cw.engineFire = Fx("EngineFire", t, new Vector3(0, 1.5f, 1.5f), false);
             cw.defeatFire = Fx("DefeatFire", t, new Vector3(0, 1.5f, 0), false);
             cw.defeatExplosion = Fx("DefeatExplosion", t, new Vector3(0, 1, 0), false);
-            cw.bloodDecal = blood; cw.sparksParticle = sparks;
+            cw.bloodDecal = blood;
+            cw.sparksParticle = sparks;
             cw.explosionSound = Sound(Go("ExplosionSound", t), "explosion");
 
             // Wakes zombies from ~32 m ahead to ~12 m behind; CarWeapons detaches it and keeps it on the car's position.
@@ -158,32 +190,48 @@ namespace Example
                     var mg = g.AddComponent<MachineGun>();
                     mg.particle = Fx("Muzzle", gt, Vector3.forward).GetComponent<ParticleSystem>();
                     mg.audioSource = Sound(g, "shot");
-                    mg.mask = mask; mg.fireRate = 0.1f; mg.distance = 8; mg.radius = 6; mg.force = 400; mg.ammoCounts = ammo(40);
+                    mg.mask = mask;
+                    mg.fireRate = 0.1f;
+                    mg.distance = 8;
+                    mg.radius = 6;
+                    mg.force = 400;
+                    mg.ammoCounts = ammo(40);
                     break;
                 case "Rocket":
                 case "Disk":
                     var rl = g.AddComponent<RocketLauncher>();
                     rl.rocketType = kind == "Rocket" ? RocketLauncher.RocketType.Rocket : RocketLauncher.RocketType.Disk;
-                    rl.mask = mask; rl.fireRate = 0.8f; rl.distance = 14; rl.radius = 10; rl.ammoCounts = ammo(6);
+                    rl.mask = mask;
+                    rl.fireRate = 0.8f;
+                    rl.distance = 14;
+                    rl.radius = 10;
+                    rl.ammoCounts = ammo(6);
                     rl.rocket = Projectile(kind);
                     rl.spawnPos = Go("SpawnPos", gt, new Vector3(0, 0.2f, 1)).transform;
                     break;
                 case "Fire":
                     var fg = g.AddComponent<FireGun>();
-                    fg.fireRate = 0.05f; fg.ammoCounts = ammo(100); fg.force = 100; fg.forceForZombie = 300;
+                    fg.fireRate = 0.05f;
+                    fg.ammoCounts = ammo(100);
+                    fg.force = 100;
+                    fg.forceForZombie = 300;
                     fg.fireParticle = Fx("Flames", gt, Vector3.forward).GetComponent<ParticleSystem>();
                     fg.collidePos = Go("FireZone", gt, new Vector3(0, -1, 5)).transform;
                     fg.boxCollider = Box(fg.collidePos.gameObject, new Vector3(1.5f, 1, 2.5f), true, default, false);
                     break;
                 case "Electro":
                     var eg = g.AddComponent<ElectroGun>();
-                    eg.fireRate = 0.3f; eg.ammoCounts = ammo(20); eg.force = 20; eg.forceForZombie = 600;
+                    eg.fireRate = 0.3f;
+                    eg.ammoCounts = ammo(20);
+                    eg.force = 20;
+                    eg.forceForZombie = 600;
                     eg.ElectroParticle = Projectile("ElectroBall");
                     eg.spawnPos = Go("SpawnPos", gt, new Vector3(0, 0, 1.2f)).transform;
                     break;
                 case "Freeze":
                     var fz = g.AddComponent<FreezeGun>();
-                    fz.fireRate = 0.05f; fz.ammoCounts = ammo(100);
+                    fz.fireRate = 0.05f;
+                    fz.ammoCounts = ammo(100);
                     fz.IceParticle = Fx("IceSpray", gt, Vector3.forward).GetComponent<ParticleSystem>();
                     fz.audioSource = Sound(g, "freeze");
                     fz.collidePos = Go("FreezeZone", gt, new Vector3(0, -1, 5)).transform;
@@ -199,7 +247,8 @@ namespace Example
         {
             var p = Go(kind, null, default, 2);
             var rb = p.AddComponent<Rigidbody>();
-            rb.mass = 1; rb.useGravity = kind == "Disk";
+            rb.mass = 1;
+            rb.useGravity = kind == "Disk";
             p.AddComponent<ConstantForce>().relativeForce = new Vector3(0, 0, kind == "Disk" ? 40 : 80);
             Box(p, kind == "ElectroBall" ? new Vector3(1.2f, 1.6f, 1.2f) : new Vector3(0.6f, 0.6f, 0.6f), true,
                 new Vector3(0, kind == "Rocket" ? 0.9f : kind == "Disk" ? 0.3f : -0.6f, 0));
@@ -207,17 +256,26 @@ namespace Example
             if (kind == "Rocket")
             {
                 var r = p.AddComponent<Rocket>();
-                r.explosinParticle = boom; r.force = 10; r.forceForZombie = 900; r.radius = 4; r.mask = (1 << 10) | (1 << 12);
+                r.explosinParticle = boom;
+                r.force = 10;
+                r.forceForZombie = 900;
+                r.radius = 4;
+                r.mask = (1 << 10) | (1 << 12);
             }
             else if (kind == "Disk")
             {
                 var d = p.AddComponent<SawDisk>();
-                d.rb = rb; d.force = 10; d.forceForZombie = 700; d.radius = 2; d.mask = 1 << 10;
+                d.rb = rb;
+                d.force = 10;
+                d.forceForZombie = 700;
+                d.radius = 2;
+                d.mask = 1 << 10;
             }
             else
             {
                 var e = p.AddComponent<ElectroBall>();
-                e.force = 20; e.forceForZombie = 600;
+                e.force = 20;
+                e.forceForZombie = 600;
             }
             return p;
         }

@@ -49,7 +49,11 @@ namespace Example
             for (int i = 0; i < UpgradeKeys.Length; i++)
             {
                 var t = Ui.Button(UpgradeKeys[i], ups.transform, null).transform;
-                t.GetComponent<Button>().onClick.AddListener(() => { upPanel.OpenClosed(true); garage.OpenUpgradePanel(t); });
+                t.GetComponent<Button>().onClick.AddListener(() =>
+                {
+                    upPanel.OpenClosed(true);
+                    garage.OpenUpgradePanel(t);
+                });
                 Ui.Text("Description", t, Descriptions[i]);
                 Ui.Text("Price", t, "0");
                 Progress(t, UpgradeKeys[i] == "Armor" ? 3 : 5);
@@ -61,7 +65,11 @@ namespace Example
             Progress(up, 5);
             Ui.Image("Image", up);
             Ui.Button("By", up);
-            Ui.Button("CloseUpgrade", up, () => { garage.CloseUpgradePanel(); upPanel.OpenClosed(false); });
+            Ui.Button("CloseUpgrade", up, () =>
+            {
+                garage.CloseUpgradePanel();
+                upPanel.OpenClosed(false);
+            });
 
             // A locked car's price or parts, and the unlock button; the two groups swap it with the upgrades.
             var open = Ui.Panel("OpenCarPanel", c, false);
@@ -84,10 +92,17 @@ namespace Example
 
             // Levels: one for each level scene and the parts car's bonus level, locked until OpenLevelPanel.
             var lp = Ui.Panel("LevelPanel", c, false);
-            Ui.Button("Levels", play.transform, () => { lp.OpenClosed(true); garage.OpenLevelPanel(); });
+            Ui.Button("Levels", play.transform, () =>
+            {
+                lp.OpenClosed(true);
+                garage.OpenLevelPanel();
+            });
             Ui.Button("CloseLevels", lp.transform, () => lp.OpenClosed(false));
             garage.levels = new GameObject[Scenes.LevelCount];
-            for (int i = 0; i < Scenes.LevelCount; i++) garage.levels[i] = LevelButton(garage, "Level-" + (i + 1), lp.transform);
+            for (int i = 0; i < Scenes.LevelCount; i++)
+            {
+                garage.levels[i] = LevelButton(garage, "Level-" + (i + 1), lp.transform);
+            }
             garage.extraLevels = new[] { LevelButton(garage, "Level-2E", lp.transform) };
             Ui.Text("Text", garage.extraLevels[0].transform, prefabs[2].name);
 
@@ -95,23 +110,47 @@ namespace Example
             var nf = garage.notFuelPanel = Ui.Obj("NoFuel", c, false);
             Ui.Text("NoFuelText", nf.transform, "No fuel");
             Ui.Button("FuelAd", nf.transform, garage.AddFuelADS);
-            Ui.Button("CloseNoFuel", nf.transform, () => { garage.ExitInFuelNotPanel(); nf.SetActive(false); });
+            Ui.Button("CloseNoFuel", nf.transform, () =>
+            {
+                garage.ExitInFuelNotPanel();
+                nf.SetActive(false);
+            });
             garage.addFuelADSEffect = Ui.Obj("FuelAdEffect", c, false);
             Ui.Text("FuelAdText", garage.addFuelADSEffect.transform, "+1");
 
             // Shop: every buy button only asks the store (Checkout); no store answers here, so nothing is granted.
             var sp = Ui.Panel("Shop", c, false);
             garage.shop = sp.gameObject;
-            Ui.Button("ShopOpen", c, () => { garage.OpenShop(); sp.OpenClosed(true); });
-            Ui.Button("NoFuelShop", nf.transform, () => { garage.OpenShopMenuInFuelNotPanel(); nf.SetActive(false); sp.OpenClosed(true); });
+            Ui.Button("ShopOpen", c, () =>
+            {
+                garage.OpenShop();
+                sp.OpenClosed(true);
+            });
+            Ui.Button("NoFuelShop", nf.transform, () =>
+            {
+                garage.OpenShopMenuInFuelNotPanel();
+                nf.SetActive(false);
+                sp.OpenClosed(true);
+            });
             Ui.Button("ShopClose", sp.transform, () => sp.OpenClosed(false));
-            GameObject Buy(string name) { var b = Ui.Button(name, sp.transform); b.onClick.AddListener(() => shop.Checkout(b.gameObject)); return b.gameObject; }
+            GameObject Buy(string name)
+            {
+                var b = Ui.Button(name, sp.transform);
+                b.onClick.AddListener(() => shop.Checkout(b.gameObject));
+                return b.gameObject;
+            }
             shop.purcaseButtonReward = new Text[4];
-            for (int i = 0; i < 4; i++) shop.purcaseButtonReward[i] = Ui.Text("Reward", Buy("Pack" + (i + 1)).transform);
+            for (int i = 0; i < 4; i++)
+            {
+                shop.purcaseButtonReward[i] = Ui.Text("Reward", Buy("Pack" + (i + 1)).transform);
+            }
             shop.x2Money = Buy("X2Money");
             shop.fuel = Buy("FuelForever");
             shop.AddMoneyEffect = Ui.Obj("MoneyEffect", c, false).transform;
-            for (int i = 1; i <= 4; i++) Ui.Obj(i.ToString(), shop.AddMoneyEffect, false);
+            for (int i = 1; i <= 4; i++)
+            {
+                Ui.Obj(i.ToString(), shop.AddMoneyEffect, false);
+            }
             Ui.Text("Reward", shop.AddMoneyEffect);
             shop.pendingPurcasePanel = Ui.Obj("Pending", c, false);
             Ui.Text("PendingText", shop.pendingPurcasePanel.transform, "Waiting for the store");
@@ -125,7 +164,11 @@ namespace Example
             Ui.Button("ColorPrevious", cm.transform, () => colors.SwitchColor(false));
             colors.ByButton = Ui.Button("ByColor", cm.transform, colors.ByColor).gameObject;
             colors.ByButton.SetActive(false);
-            Ui.Button("ColorExit", cm.transform, () => { colors.ExitInColorMenu(); cm.OpenClosed(false); });
+            Ui.Button("ColorExit", cm.transform, () =>
+            {
+                colors.ExitInColorMenu();
+                cm.OpenClosed(false);
+            });
 
             BuildSettings(garage, c);
 
@@ -171,8 +214,16 @@ namespace Example
             var p = Ui.Panel("SettingsPanel", c, false);
             var t = p.transform;
             var settings = Ui.Settings(null, t);
-            Ui.Button("SettingsOpen", c, () => { p.OpenClosed(true); settings.OpenSettingsMenu(); });
-            Ui.Button("SettingsClose", t, () => { settings.CloseSettingsMenu(); p.OpenClosed(false); });
+            Ui.Button("SettingsOpen", c, () =>
+            {
+                p.OpenClosed(true);
+                settings.OpenSettingsMenu();
+            });
+            Ui.Button("SettingsClose", t, () =>
+            {
+                settings.CloseSettingsMenu();
+                p.OpenClosed(false);
+            });
             settings.version = Ui.Text("Version", t, "1.0");
             foreach (var lang in new[] { "English", "Russian", "Deutsch" })
             {

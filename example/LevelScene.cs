@@ -20,20 +20,29 @@ namespace Example
         // Shared prefabs under EngineHost.PrefabRoot, built once (again after EngineHost.Reset).
         static void Prefabs()
         {
-            if (zombiePrefab) return;
-            bang = Fx("BarrelExplosion"); crumbs = Fx("Crumbs"); railSparks = Fx("RailSparks");
+            if (zombiePrefab)
+            {
+                return;
+            }
+            bang = Fx("BarrelExplosion");
+            crumbs = Fx("Crumbs");
+            railSparks = Fx("RailSparks");
             bloods = new[] { Add<MeshRenderer>("BloodDecal1", null).gameObject, Add<MeshRenderer>("BloodDecal2", null).gameObject };
             frozen = new Material("Frozen");
             growls = new[] { Ui.Clip("growl1"), Ui.Clip("growl2") };
             zombiePrefab = Zombie(null, default, false, true).gameObject;
             dotPrefab = Dot(null, default, null);
-            rock = Prop("Rock", "Rock_Simplification"); bush = Prop("Bush", "Bush");
+            rock = Prop("Rock", "Rock_Simplification");
+            bush = Prop("Bush", "Bush");
             partPrefab = Go("Part", null);
             Box(partPrefab, new Vector3(2, 2, 2), true, Vector3.up);
             var pc = partPrefab.AddComponent<PartCatcher>();
             pc.audio = Sound(partPrefab, "catch");
             pc.cars = Go("cars", partPrefab.transform).transform;
-            foreach (var car in Cars.Prefabs()) Go(car.name, pc.cars, Vector3.up, 0, false);
+            foreach (var car in Cars.Prefabs())
+            {
+                Go(car.name, pc.cars, Vector3.up, 0, false);
+            }
             pc.particleExp = Fx("PartExplosion", partPrefab.transform, Vector3.up, false);
         }
 
@@ -52,12 +61,21 @@ namespace Example
             var rb = g.AddComponent<Rigidbody>();
             rb.mass = 60;
             var cap = g.AddComponent<CapsuleCollider>();
-            cap.isTrigger = true; cap.center = new Vector3(0, 0.9f, 0); cap.radius = 0.4f; cap.height = 1.8f;
+            cap.isTrigger = true;
+            cap.center = new Vector3(0, 0.9f, 0);
+            cap.radius = 0.4f;
+            cap.height = 1.8f;
             Sound(g, "growl", !sleeping);
             g.AddComponent<Animator>().enabled = !sleeping;
             var z = g.AddComponent<Zombie>();
-            z.rb = rb; z.damage = damage; z.strength = strength; z.zombieType = global::Zombie.ZombieType.Simple;
-            z.sounds = growls; z.bloods = bloods; z.FreezedMaterial = frozen; z.SkinVariant = new GameObject[0];
+            z.rb = rb;
+            z.damage = damage;
+            z.strength = strength;
+            z.zombieType = global::Zombie.ZombieType.Simple;
+            z.sounds = growls;
+            z.bloods = bloods;
+            z.FreezedMaterial = frozen;
+            z.SkinVariant = new GameObject[0];
             z.blood = Fx("Blood", t, Vector3.up).GetComponent<ParticleSystem>();
             z.fire = Fx("Fire", t, Vector3.up).GetComponent<ParticleSystem>();
             z.electro = Fx("Electro", t, Vector3.up, false).GetComponent<ParticleSystem>();
@@ -72,7 +90,8 @@ namespace Example
             if (chaser)
             {
                 z.navMeshAgent = g.AddComponent<NavMeshAgent>();
-                z.navMeshAgent.speed = speed; z.navMeshAgent.enabled = !sleeping;
+                z.navMeshAgent.speed = speed;
+                z.navMeshAgent.enabled = !sleeping;
             }
             return z;
         }
@@ -104,7 +123,10 @@ namespace Example
             var ps = gmObj.AddComponent<PlayerSpawner>();
             var gm = gmObj.AddComponent<GameManager>();
             var rw = gmObj.AddComponent<LevelRewards>();
-            rw.zombie = 10; rw.distance = 0.5f; rw.time = 1; rw.airTime = 4;
+            rw.zombie = 10;
+            rw.distance = 0.5f;
+            rw.time = 1;
+            rw.airTime = 4;
             ps.spawnPos = Go("SpawnPos", level).transform;
 
             var cam = Go("CM vcam", level, new Vector3(0, 6, -10));
@@ -112,7 +134,8 @@ namespace Example
             ps.camera.AddCinemachineComponent<CinemachineBasicMultiChannelPerlin>();
             cam.AddComponent<CameraShake>();
             var free = Go("FreeCamera", level, new Vector3(0, 10, -15)).AddComponent<CameraController>();
-            free.mouseSpeed = 0.2f; free.movieSpeed = 0.3f;
+            free.mouseSpeed = 0.2f;
+            free.movieSpeed = 0.3f;
 
             // HUD: on-screen controls on the gamepad paths CarController binds, gauges, ammo, HP, progress.
             var hud = Ui.Obj("HUD", canvas).transform;
@@ -120,14 +143,18 @@ namespace Example
                 ("Brake", "buttonEast"), ("Turbo", "buttonNorth"), ("Fire", "buttonSouth") })
             {
                 var b = Ui.Image(name, hud).gameObject.AddComponent<UIButton>();
-                b.controlPath = "<Gamepad>/" + path; b.DownColor = new Color(0.5f, 0.5f, 0.5f, 1);
+                b.controlPath = "<Gamepad>/" + path;
+                b.DownColor = new Color(0.5f, 0.5f, 0.5f, 1);
             }
-            ps.fireButton = hud.Find("Fire").gameObject; ps.turboButton = hud.Find("Turbo").gameObject;
+            ps.fireButton = hud.Find("Fire").gameObject;
+            ps.turboButton = hud.Find("Turbo").gameObject;
             ps.ammoElement = Ui.Obj("AmmoElement", hud);
             ps.ammoCount = Ui.Text("AmmoCount", ps.ammoElement.transform, "0");
             ps.hpBar = Ui.Add<HpBar>("HpBar", hud);
-            ps.hpBar.hp1 = Ui.Image("Hp1", ps.hpBar.transform); ps.hpBar.hpLight = Ui.Image("HpLight", ps.hpBar.transform);
-            ps.hpBar.hp2 = Ui.Image("Hp2", ps.hpBar.transform); ps.hpBar.changeSpeed = 0.01f;
+            ps.hpBar.hp1 = Ui.Image("Hp1", ps.hpBar.transform);
+            ps.hpBar.hpLight = Ui.Image("HpLight", ps.hpBar.transform);
+            ps.hpBar.hp2 = Ui.Image("Hp2", ps.hpBar.transform);
+            ps.hpBar.changeSpeed = 0.01f;
             ps.speedometrArrow = (RectTransform)Ui.Obj("SpeedometerArrow", hud).transform;
             ps.turboTimerArrow = (RectTransform)Ui.Obj("TurboArrow", hud).transform;
             ps.fuelArrow = (RectTransform)Ui.Obj("FuelArrow", hud).transform;
@@ -136,14 +163,17 @@ namespace Example
             gm.endGameText = Ui.Text("EndGameText", hud);
             gm.extraLevelTimer = Ui.Text("ExtraLevelTimer", hud);
             gm.extraLevelPartsCount = Ui.Text("ExtraLevelPartsCount", hud, "0");
-            gm.extraLevelTimer.gameObject.SetActive(false); gm.extraLevelPartsCount.gameObject.SetActive(false);
+            gm.extraLevelTimer.gameObject.SetActive(false);
+            gm.extraLevelPartsCount.gameObject.SetActive(false);
 
             // Result panel with every child EndGame looks up.
             var fp = Ui.Panel("FinishPanel", canvas, false).transform;
             gm.finishPanel = fp;
             foreach (var t in new[] { "FinishText", "PartsCount", "TimeResult", "DistanceResult", "KillZombiesResult", "AirTimeResult", "TimeReward",
                 "DistanceReward", "KillZombiesReward", "AirTimeReward", "TotalRewardMoney", "TimeResultAdd", "DistanceResultAdd", "KillZombiesResultAdd", "AirTimeResultAdd" })
+            {
                 Ui.Text(t, fp);
+            }
             fp.Find("PartsCount").gameObject.SetActive(false);
             Ui.Slider("MaxRecord", fp, 0, 1).interactable = false;
             Ui.Slider("CurRecord", fp, 0, 1).interactable = false;
@@ -164,20 +194,27 @@ namespace Example
             // The finish (normal runs only: a bonus run ends on its timer) and a pond off the road.
             var normal = Go("NormalLevelOnly", level);
             var extra = Go("ExtraLevelOnly", level, default, 0, false);
-            gm.activeNonExtraLevel = normal; gm.activeOnlyForExtraLevel = extra;
+            gm.activeNonExtraLevel = normal;
+            gm.activeOnlyForExtraLevel = extra;
             foreach (var (name, pos, size, state) in new[] { ("Finish", new Vector3(0, 0, finishZ), new Vector3(30, 10, 4), GameManager.GameEndState.Finish),
                 ("Water", new Vector3(-16, 0, 100), new Vector3(20, 2, 40), GameManager.GameEndState.Drowned) })
             {
                 var f = Solid(name, name == "Finish" ? normal.transform : level, pos, 0, size, true).AddComponent<FinishPos>();
-                f.gameManager = gm; f.endState = state;
+                f.gameManager = gm;
+                f.endState = state;
             }
             gm.finishPos = normal.transform.Find("Finish");
 
             // Bonus parts: positions along the road, the part prefab, time and count.
             var partsPos = Go("ExtraLevelPartsPos", level).transform;
-            for (int i = 0; i < 8; i++) Go("PartPos" + (i + 1), partsPos, new Vector3(0, 0, 30 + 18 * i));
-            gm.extraLevelPartsPos = partsPos; gm.extraLevelPartObj = partPrefab;
-            gm.extraLevelPartsCountForCatch = 5; gm.extraLevelTime = 30;
+            for (int i = 0; i < 8; i++)
+            {
+                Go("PartPos" + (i + 1), partsPos, new Vector3(0, 0, 30 + 18 * i));
+            }
+            gm.extraLevelPartsPos = partsPos;
+            gm.extraLevelPartObj = partPrefab;
+            gm.extraLevelPartsCountForCatch = 5;
+            gm.extraLevelTime = 30;
             var eb = Solid("ExtraBarrel", extra.transform, new Vector3(-1, 0, 75), 0, new Vector3(1.2f, 1.5f, 1.2f), true).AddComponent<ObstaclesExplosion>();
 
             // Zombies: a sleeping chaser, a spawn dot, two standing, the runner, two by the barrel, a sleeper, a heavy one.
@@ -189,7 +226,8 @@ namespace Example
             var runner = Zombie(zs, new Vector3(6, 0, 140), false, true, 5);
             runner.zombieType = global::Zombie.ZombieType.Runer;
             var zr = runner.gameObject.AddComponent<ZombieRunner>();
-            zr.navMeshAgent = runner.navMeshAgent; zr.animator = runner.GetComponent<Animator>();
+            zr.navMeshAgent = runner.navMeshAgent;
+            zr.animator = runner.GetComponent<Animator>();
             Zombie(zs, new Vector3(3, 0, 101), false, false);
             Zombie(zs, new Vector3(-3, 0, 99), false, false);
             Zombie(zs, new Vector3(0, 0, 110), true, false);
@@ -206,7 +244,12 @@ namespace Example
             var ob = Go("Obstacles", level).transform;
             foreach (var b in new[] { Solid("Barrel", ob, new Vector3(0, 0, 100), 0, new Vector3(1.2f, 1.5f, 1.2f), true).AddComponent<ObstaclesExplosion>(), eb })
             {
-                b.overlapRadius = 6; b.force = 6000; b.explosionRadius = 12; b.particle = bang; b.shakeIntensity = 5; b.shakeTimer = 0.5f;
+                b.overlapRadius = 6;
+                b.force = 6000;
+                b.explosionRadius = 12;
+                b.particle = bang;
+                b.shakeIntensity = 5;
+                b.shakeTimer = 0.5f;
             }
             Solid("Crate", ob, new Vector3(0, 0, 60), 0, new Vector3(1.5f, 1.5f, 1.5f), true).AddComponent<ObstacleDestroy>().particle = crumbs;
             Solid("Debris", ob, new Vector3(0.5f, 0, 80), 23, new Vector3(1, 0.6f, 1), true);
@@ -215,14 +258,21 @@ namespace Example
             hand.AddComponent<Rigidbody>().mass = 5;
             hand.AddComponent<ZombieHand>();
             Solid("ToxicZone", ob, new Vector3(0, 0, 137), 19, new Vector3(12, 3, 14), true);
-            for (int i = 0; i < 2; i++) Solid("Tree", ob, new Vector3(i == 0 ? -5 : 5, 0, 150), 23, new Vector3(1, 4, 1), false).AddComponent<Rigidbody>().mass = 500;
+            for (int i = 0; i < 2; i++)
+            {
+                Solid("Tree", ob, new Vector3(i == 0 ? -5 : 5, 0, 150), 23, new Vector3(1, 4, 1), false).AddComponent<Rigidbody>().mass = 500;
+            }
 
             // Scenery that ZombieDotSpawner.Start spawns by name, and its editor tools' zombie and dot prefabs.
             var zds = Go("ZombieDotSpawner", level).AddComponent<ZombieDotSpawner>();
-            zds.zombiePrefabs = new[] { zombiePrefab }; zds.zombieDotObject = dotPrefab;
+            zds.zombiePrefabs = new[] { zombiePrefab };
+            zds.zombieDotObject = dotPrefab;
             zds.spawnedPrefabs = new List<GameObject> { rock, bush };
-            zds.sceneObjectsName = new List<string>(); zds.sceneObjectsPos = new List<Vector3>();
-            zds.sceneObjectsRotate = new List<Quaternion>(); zds.sceneObjectsScale = new List<Vector3>(); zds.sceneObjectsMaterial = new List<Material>();
+            zds.sceneObjectsName = new List<string>();
+            zds.sceneObjectsPos = new List<Vector3>();
+            zds.sceneObjectsRotate = new List<Quaternion>();
+            zds.sceneObjectsScale = new List<Vector3>();
+            zds.sceneObjectsMaterial = new List<Material>();
             for (int i = 0; i < 6; i++)
             {
                 zds.sceneObjectsName.Add(i % 2 == 0 ? "Rock" : "Bush");

@@ -17,7 +17,12 @@ namespace Example
         {
             Host.Start();
             for (string line; !EngineHost.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit";)
-                if (Host.Execute(line) is var output && output.Length > 0) Console.WriteLine(output);
+            {
+                if (Host.Execute(line) is var output && output.Length > 0)
+                {
+                    Console.WriteLine(output);
+                }
+            }
         }
     }
 
@@ -35,10 +40,16 @@ namespace Example
         public static string Execute(string line)
         {
             var a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (a.Length == 0) return "";
+            if (a.Length == 0)
+            {
+                return "";
+            }
             int errors = Debug.Errors.Count;
             string result = Run(a);
-            if (a[0] != "show" && a[0] != "wait" && !result.StartsWith("error")) EngineHost.Frame();
+            if (a[0] != "show" && a[0] != "wait" && !result.StartsWith("error"))
+            {
+                EngineHost.Frame();
+            }
             return string.Join("\n", new[] { result }.Concat(Debug.Errors.Skip(errors).Select(e => "error: " + e.GetType().Name + ": " + e.Message)).Where(s => s.Length > 0));
         }
 
@@ -49,25 +60,56 @@ namespace Example
             switch (cmd)
             {
                 case "show": return Show();
-                case "wait" when float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out var s): EngineHost.Run(s); return "";
-                case "key" when !float.IsNaN(value): InputSystem.SetControl(name, value); return "";
+                case "wait" when float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out var s):
+                    EngineHost.Run(s);
+                    return "";
+                case "key" when !float.IsNaN(value):
+                    InputSystem.SetControl(name, value);
+                    return "";
                 case "slide" when !float.IsNaN(value):
                     var slider = Find<Slider>(name);
-                    if (slider == null || !slider.interactable) return "error: no active slider " + name;
+                    if (slider == null || !slider.interactable)
+                    {
+                        return "error: no active slider " + name;
+                    }
                     slider.value = value;
                     return "";
                 case "click":
                     var button = Find<Button>(name);
-                    if (button != null) { if (!button.interactable) return "error: " + name + " is not interactable"; button.onClick.Invoke(); return ""; }
+                    if (button != null)
+                    {
+                        if (!button.interactable)
+                        {
+                            return "error: " + name + " is not interactable";
+                        }
+                        button.onClick.Invoke();
+                        return "";
+                    }
                     var toggle = Find<Toggle>(name);
-                    if (toggle == null || !toggle.interactable) return "error: no active button or toggle " + name;
+                    if (toggle == null || !toggle.interactable)
+                    {
+                        return "error: no active button or toggle " + name;
+                    }
                     toggle.isOn = true;
                     return "";
                 case "press":
                 case "release":
                     var hits = Live<MonoBehaviour>().Where(m => m.name == name && (cmd == "press" ? m is IPointerDownHandler : m is IPointerUpHandler)).ToList();
-                    if (hits.Count == 0) return "error: no active on-screen button " + name;
-                    foreach (var h in hits) if (h is IPointerDownHandler d && cmd == "press") d.OnPointerDown(new PointerEventData()); else ((IPointerUpHandler)h).OnPointerUp(new PointerEventData());
+                    if (hits.Count == 0)
+                    {
+                        return "error: no active on-screen button " + name;
+                    }
+                    foreach (var h in hits)
+                    {
+                        if (h is IPointerDownHandler d && cmd == "press")
+                        {
+                            d.OnPointerDown(new PointerEventData());
+                        }
+                        else
+                        {
+                            ((IPointerUpHandler)h).OnPointerUp(new PointerEventData());
+                        }
+                    }
                     return "";
             }
             return "error: unknown command: " + string.Join(" ", a);
@@ -91,11 +133,17 @@ namespace Example
 
         static bool Shown(Component c)
         {
-            if (c is Behaviour b && !b.enabled) return false;
+            if (c is Behaviour b && !b.enabled)
+            {
+                return false;
+            }
             for (var t = c.transform; t != null; t = t.parent)
             {
                 var canvas = t.GetComponent<Canvas>();
-                if (canvas != null && !canvas.enabled) return false;
+                if (canvas != null && !canvas.enabled)
+                {
+                    return false;
+                }
             }
             return true;
         }

@@ -10,7 +10,10 @@ namespace Example
         public static void Register()
         {
             EngineHost.RegisterScene("Garage", GarageScene.Build);
-            for (int i = 1; i <= LevelCount; i++) EngineHost.RegisterScene("Level-" + i, LevelScene.Build);
+            for (int i = 1; i <= LevelCount; i++)
+            {
+                EngineHost.RegisterScene("Level-" + i, LevelScene.Build);
+            }
         }
     }
 }

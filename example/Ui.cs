@@ -13,37 +13,63 @@ namespace Example
         public static GameObject Obj(string name, Transform parent, bool active = true)
         {
             var g = new GameObject(name, typeof(RectTransform));
-            if (parent != null) g.transform.SetParent(parent, false);
-            if (!active) g.SetActive(false);
+            if (parent != null)
+            {
+                g.transform.SetParent(parent, false);
+            }
+            if (!active)
+            {
+                g.SetActive(false);
+            }
             return g;
         }
 
         public static T Add<T>(string name, Transform parent, bool active = true) where T : Component => Obj(name, parent, active).AddComponent<T>();
 
-        public static Text Text(string name, Transform parent, string text = "") { var t = Add<Text>(name, parent); t.text = text; return t; }
+        public static Text Text(string name, Transform parent, string text = "")
+        {
+            var t = Add<Text>(name, parent);
+            t.text = text;
+            return t;
+        }
 
         public static Button Button(string name, Transform parent, Action onClick = null, bool interactable = true)
         {
             var b = Add<Button>(name, parent);
             b.interactable = interactable;
-            if (onClick != null) b.onClick.AddListener(onClick);
+            if (onClick != null)
+            {
+                b.onClick.AddListener(onClick);
+            }
             return b;
         }
 
-        public static Image Image(string name, Transform parent, Sprite sprite = null) { var i = Add<Image>(name, parent); i.sprite = sprite; return i; }
+        public static Image Image(string name, Transform parent, Sprite sprite = null)
+        {
+            var i = Add<Image>(name, parent);
+            i.sprite = sprite;
+            return i;
+        }
 
         public static Slider Slider(string name, Transform parent, float min, float max, Action<float> onChange = null)
         {
             var s = Add<Slider>(name, parent);
-            s.minValue = min; s.maxValue = max;
-            if (onChange != null) s.onValueChanged.AddListener(onChange);
+            s.minValue = min;
+            s.maxValue = max;
+            if (onChange != null)
+            {
+                s.onValueChanged.AddListener(onChange);
+            }
             return s;
         }
 
         public static Toggle Toggle(string name, Transform parent, Action<bool> onChange = null)
         {
             var t = Add<Toggle>(name, parent);
-            if (onChange != null) t.onValueChanged.AddListener(onChange);
+            if (onChange != null)
+            {
+                t.onValueChanged.AddListener(onChange);
+            }
             return t;
         }
 
@@ -63,8 +89,17 @@ namespace Example
                 int n = i;
                 settings.toggles[i] = Toggle("Quality" + q[i], controls, on =>
                 {
-                    if (!on) return;
-                    foreach (var o in settings.toggles) if (o != settings.toggles[n]) o.isOn = false;
+                    if (!on)
+                    {
+                        return;
+                    }
+                    foreach (var o in settings.toggles)
+                    {
+                        if (o != settings.toggles[n])
+                        {
+                            o.isOn = false;
+                        }
+                    }
                     settings.SetSettings(n);
                 });
             }
@@ -92,7 +127,9 @@ namespace Example
         public static AnimatorControllerForUi Panel(string name, Transform parent, bool open, float speed = 5000)
         {
             var p = Add<AnimatorControllerForUi>(name, parent, open);
-            p.openPos = Vector2.zero; p.ClosedPos = new Vector2(0, -1000); p.speed = speed;
+            p.openPos = Vector2.zero;
+            p.ClosedPos = new Vector2(0, -1000);
+            p.speed = speed;
             ((RectTransform)p.transform).anchoredPosition = open ? p.openPos : p.ClosedPos;
             return p;
         }

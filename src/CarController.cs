@@ -20,11 +20,17 @@ public class CarController
         }
         public void Enable()
         {
-            foreach (InputAction a in actions) a.Enable();
+            foreach (InputAction a in actions)
+            {
+                a.Enable();
+            }
         }
         public void Disable()
         {
-            foreach (InputAction a in actions) a.Disable();
+            foreach (InputAction a in actions)
+            {
+                a.Disable();
+            }
         }
     }
 
