@@ -207,7 +207,6 @@ namespace UnityEngine.SceneManagement
 
     public class AsyncOperation
     {
-        public bool isDone => true;
     }
 
     public static class SceneManager

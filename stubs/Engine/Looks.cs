@@ -14,7 +14,6 @@ namespace UnityEngine
             int i = m_IntKeys.IndexOf(key);
             if (i < 0) { m_IntKeys.Add(key); m_IntValues.Add(value); } else m_IntValues[i] = value;
         }
-        public int GetInt(string key) { int i = m_IntKeys.IndexOf(key); return i < 0 ? 0 : m_IntValues[i]; }
     }
 
     public class Mesh : Object { }
@@ -61,7 +60,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         public void SetInteger(string name, int value) => ints[name] = value;
-        public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
     }
 
     public class AudioClip : Object

@@ -24,7 +24,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override string ToString() => name + " (" + GetType().Name + ")";
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Cloner.Clone(original, null, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Cloner.Clone(original, parent, position, rotation);
@@ -96,11 +95,6 @@ namespace UnityEngine
             m_Active = value;
             if (EngineHost.building || was == activeInHierarchy) return;
             if (value) EngineHost.ActivateTree(this); else EngineHost.DeactivateTree(this);
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (var mb in GetComponents<MonoBehaviour>()) mb.Message(methodName, value);
         }
     }
 

@@ -7,7 +7,6 @@ namespace UnityEngine
         public bool isTrigger;
         internal int id;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Rigidbody attachedRigidbody => Physics.BodyOf(transform);
         internal bool Live => this && m_Enabled && gameObject.activeInHierarchy;
         protected abstract Vector3 Center { get; }
         protected abstract Vector3 HalfSize { get; }
@@ -51,9 +50,8 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point { get; }
-        public Collider thisCollider { get; }
         public Collider otherCollider { get; }
-        internal ContactPoint(Vector3 point, Collider self, Collider other) { this.point = point; thisCollider = self; otherCollider = other; }
+        internal ContactPoint(Vector3 point, Collider other) { this.point = point; otherCollider = other; }
     }
 
     // What one side of a collision is told about the other.
@@ -64,10 +62,10 @@ namespace UnityEngine
         public ContactPoint[] contacts { get; }
         public GameObject gameObject => rigidbody ? rigidbody.gameObject : collider.gameObject;
         public ContactPoint GetContact(int index) => contacts[index];
-        internal Collision(Collider other, Rigidbody otherBody, Collider self, Vector3 point)
+        internal Collision(Collider other, Rigidbody otherBody, Vector3 point)
         {
             collider = other; rigidbody = otherBody;
-            contacts = new[] { new ContactPoint(point, self, other) };
+            contacts = new[] { new ContactPoint(point, other) };
         }
     }
 }

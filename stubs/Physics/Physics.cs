@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1) =>
             Query(layerMask, (min, max) => Vector3.Distance(Vector3.Max(min, Vector3.Min(position, max)), position) <= radius);
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents, Quaternion.identity);
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = -1)
         {
             Extents(orientation, halfExtents, Vector3.zero, out var e, out _);
@@ -165,7 +164,7 @@ namespace UnityEngine
             foreach (var p in enters)
             {
                 if (p.trigger) { Send(p.a, p.ra, "OnTriggerEnter", p.b); Send(p.b, p.rb, "OnTriggerEnter", p.a); }
-                else { Send(p.a, p.ra, "OnCollisionEnter", new Collision(p.b, p.rb, p.a, p.point)); Send(p.b, p.rb, "OnCollisionEnter", new Collision(p.a, p.ra, p.b, p.point)); }
+                else { Send(p.a, p.ra, "OnCollisionEnter", new Collision(p.b, p.rb, p.point)); Send(p.b, p.rb, "OnCollisionEnter", new Collision(p.a, p.ra, p.point)); }
             }
             foreach (var p in exits) { Send(p.a, p.ra, "OnTriggerExit", p.b); Send(p.b, p.rb, "OnTriggerExit", p.a); }
         }
