@@ -13,5 +13,5 @@ namespace UnityEngine.Purchasing
         public Product(ProductDefinition definition) { this.definition = definition; }
     }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum PurchaseFailureReason { PurchasingUnavailable }
 }
