@@ -21,7 +21,8 @@ namespace Steamworks
 
     public static class SteamFriends
     {
-        public static string GetPersonaName() => System.Environment.UserName;
+        // No Steam user is signed in here, so the persona has no name.
+        public static string GetPersonaName() => "";
     }
 }
 
