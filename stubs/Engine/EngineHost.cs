@@ -85,6 +85,8 @@ namespace UnityEngine
             prefabRoot = null; pendingScene = null; activeScene = ""; frame = 0; QuitRequested = false;
             PlayerPrefs.DeleteAll();
             InputSystem.InputSystem.ResetControls();
+            Physics.Reset();
+            Steamworks.SteamUserStats.Reset();
         }
 
         public static List<T> Live<T>() where T : Component =>

@@ -15,6 +15,13 @@ namespace UnityEngine
         static Dictionary<long, Pair> touching = new Dictionary<long, Pair>();
         static int lastId;
 
+        // Host: a new game process starts with no colliders touching.
+        internal static void Reset()
+        {
+            touching.Clear();
+            lastId = 0;
+        }
+
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1) =>
             Query(layerMask, (min, max) => Vector3.Distance(Vector3.Max(min, Vector3.Min(position, max)), position) <= radius);
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = -1)

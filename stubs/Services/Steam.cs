@@ -17,6 +17,13 @@ namespace Steamworks
         public static bool StoreStats() { stored.UnionWith(set); return true; }
         // An achievement counts once StoreStats has stored it.
         public static bool GetAchievement(string pchName, out bool pbAchieved) { pbAchieved = stored.Contains(pchName); return true; }
+
+        // Host: a new game process starts with no achievements.
+        internal static void Reset()
+        {
+            set.Clear();
+            stored.Clear();
+        }
     }
 
     public static class SteamFriends
