@@ -49,11 +49,6 @@ namespace UnityEngine
             playing = true;
             if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) p.playing = true;
         }
-        public void Stop(bool withChildren = true)
-        {
-            playing = false;
-            if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) p.playing = false;
-        }
     }
 
     public class Animator : Behaviour
@@ -97,7 +92,7 @@ namespace UnityEngine.Audio
 
 namespace UnityEngine.Rendering
 {
-    public enum CompareFunction { Disabled, Never, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
+    public enum CompareFunction { NotEqual = 6 }
     public class VolumeProfile : Object { }
     public class Volume : Behaviour { public VolumeProfile sharedProfile; }
 }
