@@ -92,7 +92,7 @@ namespace UnityEngine
         public static List<T> Live<T>() where T : Component =>
             allComponents.OfType<T>().Where(c => c && c.gameObject.activeInHierarchy).ToList();
 
-        public static void SendToScripts(GameObject go, string message, object arg)
+        internal static void SendToScripts(GameObject go, string message, object arg)
         {
             foreach (var mb in go.GetComponents<MonoBehaviour>()) mb.Message(message, arg);
         }

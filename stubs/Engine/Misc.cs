@@ -19,17 +19,17 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float fixedDeltaTime => 0.01f;
+        internal static float fixedDeltaTime => 0.01f;
         public static float deltaTime => fixedDeltaTime;
         public static float unscaledDeltaTime => fixedDeltaTime;
-        public static float time => EngineHost.frame * fixedDeltaTime;
+        internal static float time => EngineHost.frame * fixedDeltaTime;
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine(message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogException(Exception e) { Errors.Add(e); Console.Error.WriteLine("Exception: " + e); }
+        internal static void LogException(Exception e) { Errors.Add(e); Console.Error.WriteLine("Exception: " + e); }
         /// Exceptions thrown by scripts; the host and tests read them.
         public static readonly List<Exception> Errors = new List<Exception>();
     }
@@ -79,6 +79,6 @@ namespace UnityEngine.Events
     {
         readonly List<Action<T>> listeners = new List<Action<T>>();
         public void AddListener(Action<T> call) => listeners.Add(call);
-        public void Invoke(T arg) { foreach (var l in listeners.ToArray()) l(arg); }
+        internal void Invoke(T arg) { foreach (var l in listeners.ToArray()) l(arg); }
     }
 }

@@ -16,9 +16,9 @@ namespace UnityEngine.InputSystem
         }
 
         readonly List<(string path, Vector2 factor)> bindings = new List<(string, Vector2)>();
-        public string name { get; }
-        public InputActionType type { get; }
-        public bool enabled { get; private set; }
+        internal string name { get; }
+        internal InputActionType type { get; }
+        internal bool enabled { get; private set; }
         public event Action<CallbackContext> performed;
 
         public InputAction(string name, InputActionType type = InputActionType.Value)
@@ -73,7 +73,7 @@ namespace UnityEngine.InputSystem
 
         internal static bool SamePath(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 
-        public static float GetControl(string path) => controls.TryGetValue(path, out float v) ? v : 0f;
+        internal static float GetControl(string path) => controls.TryGetValue(path, out float v) ? v : 0f;
 
         // Host API: a device control (e.g. "<Keyboard>/w", "<Mouse>/delta/x") takes a value; on a change every
         // enabled action bound to it fires performed (a Button action only when pressed).
@@ -86,6 +86,6 @@ namespace UnityEngine.InputSystem
         }
 
         // Host API: every control back to rest (between runs), without firing actions.
-        public static void ResetControls() => controls.Clear();
+        internal static void ResetControls() => controls.Clear();
     }
 }

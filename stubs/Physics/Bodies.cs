@@ -13,7 +13,7 @@ namespace UnityEngine
         public Vector3 centerOfMass { get; set; }
         internal Vector3 worldCenterOfMass => transform.position + transform.rotation * centerOfMass;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        internal void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic) return;
             float m = Mathf.Max(mass, 1e-4f), dt = Time.fixedDeltaTime;

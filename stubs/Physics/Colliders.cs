@@ -57,7 +57,7 @@ namespace UnityEngine
     // What one side of a collision is told about the other.
     public class Collision
     {
-        public Collider collider { get; }
+        internal Collider collider { get; }
         public Rigidbody rigidbody { get; }
         public ContactPoint[] contacts { get; }
         public GameObject gameObject => rigidbody ? rigidbody.gameObject : collider.gameObject;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Steamworks
 {
-    public static class SteamAPI
+    internal static class SteamAPI
     {
         // There is no Steam client on this machine, so the API never starts.
         public static bool Init() => false;
