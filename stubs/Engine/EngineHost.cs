@@ -40,7 +40,11 @@ namespace UnityEngine
 
         internal static void RequestScene(string name)
         {
-            if (!scenes.ContainsKey(name)) { Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings"); return; }
+            if (!scenes.ContainsKey(name))
+            {
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+                return;
+            }
             pendingScene = name;
         }
 
@@ -49,17 +53,29 @@ namespace UnityEngine
         {
             var before = new HashSet<GameObject>(allObjects);
             building = true;
-            try { builder(); }
-            finally { building = false; }
+            try
+            {
+                builder();
+            }
+            finally
+            {
+                building = false;
+            }
             foreach (var g in allObjects.Where(g => !before.Contains(g)).ToList())
                 foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
-                    if (mb && g.activeInHierarchy) mb.Activate();
+                    if (mb && g.activeInHierarchy)
+                    {
+                        mb.Activate();
+                    }
         }
 
         public static void Frame()
         {
             afterPhysics = false;
-            if (pendingScene != null) LoadNow();
+            if (pendingScene != null)
+            {
+                LoadNow();
+            }
             RunStarts();
             Tick("FixedUpdate");
             Physics.Step();
@@ -68,21 +84,42 @@ namespace UnityEngine
             RunStarts();
             Tick("Update");
             RunCoroutines(false);
-            foreach (var d in destroys.Where(d => d.frame <= frame).ToList()) { destroys.Remove(d); DestroyNow(d.obj); }
+            foreach (var d in destroys.Where(d => d.frame <= frame).ToList())
+            {
+                destroys.Remove(d);
+                DestroyNow(d.obj);
+            }
             frame++;
         }
 
         public static void Run(float seconds)
         {
             int n = (int)Math.Round(seconds / Time.fixedDeltaTime);
-            for (int i = 0; i < n && !QuitRequested; i++) Frame();
+            for (int i = 0; i < n && !QuitRequested; i++)
+            {
+                Frame();
+            }
         }
 
         public static void Reset()
         {
-            foreach (var g in allObjects.ToList()) if (g) DestroyNow(g);
-            allObjects.Clear(); allComponents.Clear(); sceneRoots.Clear(); destroys.Clear(); scenes.Clear();
-            prefabRoot = null; pendingScene = null; activeScene = ""; frame = 0; QuitRequested = false;
+            foreach (var g in allObjects.ToList())
+            {
+                if (g)
+                {
+                    DestroyNow(g);
+                }
+            }
+            allObjects.Clear();
+            allComponents.Clear();
+            sceneRoots.Clear();
+            destroys.Clear();
+            scenes.Clear();
+            prefabRoot = null;
+            pendingScene = null;
+            activeScene = "";
+            frame = 0;
+            QuitRequested = false;
             PlayerPrefs.DeleteAll();
             InputSystem.InputSystem.ResetControls();
             Physics.Reset();
@@ -94,33 +131,53 @@ namespace UnityEngine
 
         internal static void SendToScripts(GameObject go, string message, object arg)
         {
-            foreach (var mb in go.GetComponents<MonoBehaviour>()) mb.Message(message, arg);
+            foreach (var mb in go.GetComponents<MonoBehaviour>())
+            {
+                mb.Message(message, arg);
+            }
         }
 
         static List<MonoBehaviour> Scripts() => Live<MonoBehaviour>();
 
         static void RunStarts()
         {
-            foreach (var mb in Scripts()) StartOnce(mb);
+            foreach (var mb in Scripts())
+            {
+                StartOnce(mb);
+            }
         }
 
         static void StartOnce(MonoBehaviour mb)
         {
-            if (mb.live && !mb.started && mb) { mb.started = true; mb.Message("Start"); }
+            if (mb.live && !mb.started && mb)
+            {
+                mb.started = true;
+                mb.Message("Start");
+            }
         }
 
         // Scripts made during this pass get their Start before their first FixedUpdate or Update.
         static void Tick(string message)
         {
             foreach (var mb in Scripts())
-                if (mb.live && mb) { StartOnce(mb); mb.Message(message); }
+                if (mb.live && mb)
+                {
+                    StartOnce(mb);
+                    mb.Message(message);
+                }
         }
 
         static void LoadNow()
         {
             string name = pendingScene;
             pendingScene = null;
-            foreach (var root in sceneRoots.ToList()) if (root != prefabRoot) DestroyNow(root);
+            foreach (var root in sceneRoots.ToList())
+            {
+                if (root != prefabRoot)
+                {
+                    DestroyNow(root);
+                }
+            }
             destroys.RemoveAll(d => !d.obj);
             activeScene = name;
             Build(scenes[name]);
@@ -128,18 +185,39 @@ namespace UnityEngine
 
         internal static void ActivateTree(GameObject g)
         {
-            foreach (var mb in g.components.OfType<MonoBehaviour>().ToList()) if (mb && g.activeInHierarchy) mb.Activate();
-            foreach (var child in g.transform.children.ToList()) if (child.gameObject.activeSelf && g.activeInHierarchy) ActivateTree(child.gameObject);
+            foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
+            {
+                if (mb && g.activeInHierarchy)
+                {
+                    mb.Activate();
+                }
+            }
+            foreach (var child in g.transform.children.ToList())
+            {
+                if (child.gameObject.activeSelf && g.activeInHierarchy)
+                {
+                    ActivateTree(child.gameObject);
+                }
+            }
         }
 
         internal static void DeactivateTree(GameObject g)
         {
             foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
             {
-                if (mb.live) mb.Disable();
+                if (mb.live)
+                {
+                    mb.Disable();
+                }
                 mb.StopAllCoroutines();
             }
-            foreach (var child in g.transform.children.ToList()) if (child.gameObject.activeSelf) DeactivateTree(child.gameObject);
+            foreach (var child in g.transform.children.ToList())
+            {
+                if (child.gameObject.activeSelf)
+                {
+                    DeactivateTree(child.gameObject);
+                }
+            }
         }
 
         internal static void ScheduleDestroy(Object obj, float t) =>
@@ -147,13 +225,25 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj)
         {
-            if (!obj) return;
+            if (!obj)
+            {
+                return;
+            }
             if (obj is GameObject g)
             {
-                foreach (var child in g.transform.children.ToList()) DestroyNow(child.gameObject);
+                foreach (var child in g.transform.children.ToList())
+                {
+                    DestroyNow(child.gameObject);
+                }
                 bool active = g.activeInHierarchy;
-                foreach (var c in g.components.ToList()) DestroyComponent(c, active);
-                if (g.transform.parent != null) g.transform.parent.children.Remove(g.transform);
+                foreach (var c in g.components.ToList())
+                {
+                    DestroyComponent(c, active);
+                }
+                if (g.transform.parent != null)
+                {
+                    g.transform.parent.children.Remove(g.transform);
+                }
                 sceneRoots.Remove(g);
                 allObjects.Remove(g);
                 g.destroyed = true;
@@ -169,9 +259,15 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour mb)
             {
-                if (mb.live) mb.Disable();
+                if (mb.live)
+                {
+                    mb.Disable();
+                }
                 mb.StopAllCoroutines();
-                if (mb.awoken) mb.Message("OnDestroy");
+                if (mb.awoken)
+                {
+                    mb.Message("OnDestroy");
+                }
             }
             c.destroyed = true;
             allComponents.Remove(c);
@@ -181,10 +277,24 @@ namespace UnityEngine
         internal static void Advance(Coroutine c)
         {
             bool more;
-            try { more = c.routine.MoveNext(); }
-            catch (Exception e) { Debug.LogException(e); more = false; }
-            if (c.stopped) return;
-            if (!more) { c.owner.coroutines.Remove(c); return; }
+            try
+            {
+                more = c.routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                more = false;
+            }
+            if (c.stopped)
+            {
+                return;
+            }
+            if (!more)
+            {
+                c.owner.coroutines.Remove(c);
+                return;
+            }
             var y = c.routine.Current;
             c.waitFixed = y is WaitForFixedUpdate;
             c.resumeFrame = c.waitFixed ? (afterPhysics ? frame + 1 : frame)
@@ -195,7 +305,10 @@ namespace UnityEngine
         {
             foreach (var mb in Scripts())
                 foreach (var c in mb.coroutines.ToList())
-                    if (!c.stopped && c.waitFixed == fixedPhase && c.resumeFrame <= frame && mb.gameObject.activeInHierarchy) Advance(c);
+                    if (!c.stopped && c.waitFixed == fixedPhase && c.resumeFrame <= frame && mb.gameObject.activeInHierarchy)
+                    {
+                        Advance(c);
+                    }
         }
     }
 }
@@ -215,6 +328,10 @@ namespace UnityEngine.SceneManagement
     {
         public static Scene GetActiveScene() => new Scene { name = EngineHost.ActiveScene };
         public static void LoadScene(string sceneName) => EngineHost.RequestScene(sceneName);
-        public static AsyncOperation LoadSceneAsync(string sceneName) { EngineHost.RequestScene(sceneName); return new AsyncOperation(); }
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            EngineHost.RequestScene(sceneName);
+            return new AsyncOperation();
+        }
     }
 }

@@ -12,13 +12,20 @@ namespace UnityEngine
         [SerializeField] string m_Name = "";
         internal bool destroyed;
 
-        public virtual string name { get => m_Name; set => m_Name = value; }
+        public virtual string name
+        {
+            get => m_Name;
+            set => m_Name = value;
+        }
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
         public static bool operator ==(Object a, Object b)
         {
             bool aLive = a, bLive = b;
-            if (!aLive || !bLive) return aLive == bLive;
+            if (!aLive || !bLive)
+            {
+                return aLive == bLive;
+            }
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
@@ -28,8 +35,20 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Cloner.Clone(original, null, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Cloner.Clone(original, parent, position, rotation);
 
-        public static void Destroy(Object obj, float t = 0) { if (obj) EngineHost.ScheduleDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (obj) EngineHost.DestroyNow(obj); }
+        public static void Destroy(Object obj, float t = 0)
+        {
+            if (obj)
+            {
+                EngineHost.ScheduleDestroy(obj, t);
+            }
+        }
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj)
+            {
+                EngineHost.DestroyNow(obj);
+            }
+        }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -54,20 +73,34 @@ namespace UnityEngine
             Attach(transform);
             EngineHost.allObjects.Add(this);
             EngineHost.sceneRoots.Add(this);
-            foreach (var t in components) if (t != typeof(RectTransform) && t != typeof(Transform)) AddComponent(t);
+            foreach (var t in components)
+            {
+                if (t != typeof(RectTransform) && t != typeof(Transform))
+                {
+                    AddComponent(t);
+                }
+            }
         }
 
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        internal void Attach(Component c) { c.gameObject = this; components.Add(c); EngineHost.allComponents.Add(c); }
+        internal void Attach(Component c)
+        {
+            c.gameObject = this;
+            components.Add(c);
+            EngineHost.allComponents.Add(c);
+        }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         internal Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
-            if (activeInHierarchy && !EngineHost.building && c is MonoBehaviour mb) mb.Activate();
+            if (activeInHierarchy && !EngineHost.building && c is MonoBehaviour mb)
+            {
+                mb.Activate();
+            }
             return c;
         }
 
@@ -82,27 +115,54 @@ namespace UnityEngine
         }
         static void Collect<T>(GameObject g, bool includeInactive, List<T> list)
         {
-            if (!includeInactive && !g.activeInHierarchy) return;
+            if (!includeInactive && !g.activeInHierarchy)
+            {
+                return;
+            }
             list.AddRange(g.GetComponents<T>());
-            foreach (var child in g.transform.children) Collect(child.gameObject, includeInactive, list);
+            foreach (var child in g.transform.children)
+            {
+                Collect(child.gameObject, includeInactive, list);
+            }
         }
 
         public void SetActive(bool value)
         {
-            if (m_Active == value) return;
+            if (m_Active == value)
+            {
+                return;
+            }
             bool was = activeInHierarchy;
             m_Active = value;
-            if (EngineHost.building || was == activeInHierarchy) return;
-            if (value) EngineHost.ActivateTree(this); else EngineHost.DeactivateTree(this);
+            if (EngineHost.building || was == activeInHierarchy)
+            {
+                return;
+            }
+            if (value)
+            {
+                EngineHost.ActivateTree(this);
+            }
+            else
+            {
+                EngineHost.DeactivateTree(this);
+            }
         }
     }
 
     public class Component : Object
     {
         internal GameObject m_GameObject;
-        public GameObject gameObject { get => m_GameObject; internal set => m_GameObject = value; }
+        public GameObject gameObject
+        {
+            get => m_GameObject;
+            internal set => m_GameObject = value;
+        }
         public Transform transform => gameObject.transform;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public override string name
+        {
+            get => gameObject.name;
+            set => gameObject.name = value;
+        }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
@@ -117,11 +177,21 @@ namespace UnityEngine
             get => m_Enabled;
             set
             {
-                if (m_Enabled == value) return;
+                if (m_Enabled == value)
+                {
+                    return;
+                }
                 m_Enabled = value;
                 if (this is MonoBehaviour mb && mb.awoken && gameObject.activeInHierarchy && !EngineHost.building)
                 {
-                    if (value) mb.Enable(); else mb.Disable();
+                    if (value)
+                    {
+                        mb.Enable();
+                    }
+                    else
+                    {
+                        mb.Disable();
+                    }
                 }
             }
         }
@@ -139,7 +209,10 @@ namespace UnityEngine
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+        public WaitForSeconds(float seconds)
+        {
+            this.seconds = seconds;
+        }
     }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
@@ -151,7 +224,10 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static MethodInfo Find(Type type, string name)
         {
-            if (methods.TryGetValue((type, name), out var m)) return m;
+            if (methods.TryGetValue((type, name), out var m))
+            {
+                return m;
+            }
             for (var t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
@@ -160,18 +236,42 @@ namespace UnityEngine
         internal void Message(string name, object arg = null)
         {
             var m = Find(GetType(), name);
-            if (m == null || destroyed) return;
-            try { m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { arg }); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            if (m == null || destroyed)
+            {
+                return;
+            }
+            try
+            {
+                m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { arg });
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
         }
 
         internal void Activate()
         {
-            if (!awoken) { awoken = true; Message("Awake"); }
-            if (enabled && !live && gameObject.activeInHierarchy) Enable();
+            if (!awoken)
+            {
+                awoken = true;
+                Message("Awake");
+            }
+            if (enabled && !live && gameObject.activeInHierarchy)
+            {
+                Enable();
+            }
         }
-        internal void Enable() { live = true; Message("OnEnable"); }
-        internal void Disable() { live = false; Message("OnDisable"); }
+        internal void Enable()
+        {
+            live = true;
+            Message("OnEnable");
+        }
+        internal void Disable()
+        {
+            live = false;
+            Message("OnDisable");
+        }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -187,11 +287,18 @@ namespace UnityEngine
         }
         public void StopCoroutine(IEnumerator routine)
         {
-            foreach (var c in coroutines.Where(c => c.routine == routine).ToList()) { c.stopped = true; coroutines.Remove(c); }
+            foreach (var c in coroutines.Where(c => c.routine == routine).ToList())
+            {
+                c.stopped = true;
+                coroutines.Remove(c);
+            }
         }
         public void StopAllCoroutines()
         {
-            foreach (var c in coroutines) c.stopped = true;
+            foreach (var c in coroutines)
+            {
+                c.stopped = true;
+            }
             coroutines.Clear();
         }
     }
@@ -209,15 +316,38 @@ namespace UnityEngine
             try
             {
                 copy = CopyTree(root, map);
-                foreach (var pair in map.ToList()) if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);
+                foreach (var pair in map.ToList())
+                {
+                    if (pair.Key is Component c && !(c is Transform))
+                    {
+                        CopyFields(c, pair.Value, map);
+                    }
+                }
             }
-            finally { EngineHost.building = wasBuilding; }
+            finally
+            {
+                EngineHost.building = wasBuilding;
+            }
             copy.name = root.name + "(Clone)";
             var t = copy.transform;
-            if (parent != null) t.SetParent(parent, position.HasValue);
-            if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
-            else if (parent == null) { t.localPosition = root.transform.position; t.localRotation = root.transform.rotation; }
-            if (copy.activeInHierarchy && !EngineHost.building) EngineHost.ActivateTree(copy);
+            if (parent != null)
+            {
+                t.SetParent(parent, position.HasValue);
+            }
+            if (position.HasValue)
+            {
+                t.position = position.Value;
+                t.rotation = rotation.Value;
+            }
+            else if (parent == null)
+            {
+                t.localPosition = root.transform.position;
+                t.localRotation = root.transform.rotation;
+            }
+            if (copy.activeInHierarchy && !EngineHost.building)
+            {
+                EngineHost.ActivateTree(copy);
+            }
             return (T)map[original];
         }
 
@@ -225,12 +355,22 @@ namespace UnityEngine
         {
             var dst = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             map[src] = dst;
-            dst.layer = src.layer; dst.tag = src.tag;
-            if (!src.activeSelf) dst.SetActive(false);
+            dst.layer = src.layer;
+            dst.tag = src.tag;
+            if (!src.activeSelf)
+            {
+                dst.SetActive(false);
+            }
             map[src.transform] = dst.transform;
             CopyFields(src.transform, dst.transform, map);
-            foreach (var c in src.components.Skip(1).Where(c => c)) map[c] = dst.AddComponent(c.GetType());
-            foreach (var child in src.transform.children) CopyTree(child.gameObject, map).transform.SetParent(dst.transform, false);
+            foreach (var c in src.components.Skip(1).Where(c => c))
+            {
+                map[c] = dst.AddComponent(c.GetType());
+            }
+            foreach (var child in src.transform.children)
+            {
+                CopyTree(child.gameObject, map).transform.SetParent(dst.transform, false);
+            }
             return dst;
         }
 
@@ -242,14 +382,25 @@ namespace UnityEngine
         {
             for (var t = src.GetType(); t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (Serialized(f) && Copyable(f.FieldType, out _)) f.SetValue(dst, CopyValue(f.GetValue(src), map));
+                    if (Serialized(f) && Copyable(f.FieldType, out _))
+                    {
+                        f.SetValue(dst, CopyValue(f.GetValue(src), map));
+                    }
         }
 
         static bool Copyable(Type t, out Type element)
         {
             element = null;
-            if (t.IsArray) { element = t.GetElementType(); return Copyable(element, out _); }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) { element = t.GetGenericArguments()[0]; return Copyable(element, out _); }
+            if (t.IsArray)
+            {
+                element = t.GetElementType();
+                return Copyable(element, out _);
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                element = t.GetGenericArguments()[0];
+                return Copyable(element, out _);
+            }
             return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false);
         }
 
@@ -262,14 +413,23 @@ namespace UnityEngine
                 case string _: return v;
                 case Array a:
                     var arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-                    for (int i = 0; i < a.Length; i++) arr.SetValue(CopyValue(a.GetValue(i), map), i);
+                    for (int i = 0; i < a.Length; i++)
+                    {
+                        arr.SetValue(CopyValue(a.GetValue(i), map), i);
+                    }
                     return arr;
                 case IList l:
                     var list = (IList)Activator.CreateInstance(v.GetType());
-                    foreach (var x in l) list.Add(CopyValue(x, map));
+                    foreach (var x in l)
+                    {
+                        list.Add(CopyValue(x, map));
+                    }
                     return list;
             }
-            if (v.GetType().IsValueType) return v;
+            if (v.GetType().IsValueType)
+            {
+                return v;
+            }
             var copy = Activator.CreateInstance(v.GetType(), true);
             CopyFields(v, copy, map);
             return copy;
