@@ -7,12 +7,28 @@ namespace UnityEngine
     {
         [SerializeField] List<string> m_IntKeys = new List<string>();
         [SerializeField] List<int> m_IntValues = new List<int>();
-        public Material(string name) { this.name = name; }
-        public Material(Material source) { name = source.name; m_IntKeys.AddRange(source.m_IntKeys); m_IntValues.AddRange(source.m_IntValues); }
+        public Material(string name)
+        {
+            this.name = name;
+        }
+        public Material(Material source)
+        {
+            name = source.name;
+            m_IntKeys.AddRange(source.m_IntKeys);
+            m_IntValues.AddRange(source.m_IntValues);
+        }
         public void SetInt(string key, int value)
         {
             int i = m_IntKeys.IndexOf(key);
-            if (i < 0) { m_IntKeys.Add(key); m_IntValues.Add(value); } else m_IntValues[i] = value;
+            if (i < 0)
+            {
+                m_IntKeys.Add(key);
+                m_IntValues.Add(value);
+            }
+            else
+            {
+                m_IntValues[i] = value;
+            }
         }
     }
 
@@ -31,13 +47,23 @@ namespace UnityEngine
                     instance = sharedMaterial == null ? new Material("Default-Material (Instance)") : new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" };
                 return instance;
             }
-            set { sharedMaterial = value; instance = null; }
+            set
+            {
+                sharedMaterial = value;
+                instance = null;
+            }
         }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
-    public class TrailRenderer : Renderer { public bool emitting; }
-    public class MeshFilter : Component { public Mesh sharedMesh; }
+    public class TrailRenderer : Renderer
+    {
+        public bool emitting;
+    }
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+    }
 
     public class ParticleSystem : Component
     {
@@ -47,7 +73,13 @@ namespace UnityEngine
         public void Play(bool withChildren = true)
         {
             playing = true;
-            if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) p.playing = true;
+            if (withChildren)
+            {
+                foreach (var p in GetComponentsInChildren<ParticleSystem>())
+                {
+                    p.playing = true;
+                }
+            }
         }
     }
 
@@ -70,7 +102,13 @@ namespace UnityEngine
         public float pitch = 1;
         [System.NonSerialized] float startTime = -1;
         public bool isPlaying => enabled && startTime >= 0 && clip != null && Time.time - startTime < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f);
-        public void Play() { if (enabled && gameObject.activeInHierarchy) startTime = Time.time; }
+        public void Play()
+        {
+            if (enabled && gameObject.activeInHierarchy)
+            {
+                startTime = Time.time;
+            }
+        }
         public void Stop() => startTime = -1;
     }
 }
@@ -80,7 +118,11 @@ namespace UnityEngine.Audio
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> values = new Dictionary<string, float>();
-        public bool SetFloat(string name, float value) { values[name] = value; return true; }
+        public bool SetFloat(string name, float value)
+        {
+            values[name] = value;
+            return true;
+        }
         public bool GetFloat(string name, out float value) => values.TryGetValue(name, out value);
     }
 
@@ -94,7 +136,10 @@ namespace UnityEngine.Rendering
 {
     public enum CompareFunction { NotEqual = 6 }
     public class VolumeProfile : Object { }
-    public class Volume : Behaviour { public VolumeProfile sharedProfile; }
+    public class Volume : Behaviour
+    {
+        public VolumeProfile sharedProfile;
+    }
 }
 
 namespace UnityEngine.Rendering.Universal

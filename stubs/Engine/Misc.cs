@@ -29,7 +29,11 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.Error.WriteLine(message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        internal static void LogException(Exception e) { Errors.Add(e); Console.Error.WriteLine("Exception: " + e); }
+        internal static void LogException(Exception e)
+        {
+            Errors.Add(e);
+            Console.Error.WriteLine("Exception: " + e);
+        }
         /// Exceptions thrown by scripts; the host and tests read them.
         public static readonly List<Exception> Errors = new List<Exception>();
     }
@@ -39,7 +43,11 @@ namespace UnityEngine
         public static int targetFrameRate = -1;
         public static readonly List<string> OpenedURLs = new List<string>();
         public static void Quit() => EngineHost.QuitRequested = true;
-        public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL: " + url); }
+        public static void OpenURL(string url)
+        {
+            OpenedURLs.Add(url);
+            Debug.Log("OpenURL: " + url);
+        }
     }
 
     public enum CursorLockMode { None, Locked }
@@ -58,9 +66,18 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute
+    {
+        public RangeAttribute(float min, float max) { }
+    }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute
+    {
+        public ContextMenu(string itemName) { }
+    }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute
+    {
+        public AddComponentMenu(string menuName) { }
+    }
 }
 
 namespace UnityEngine.Events
@@ -71,7 +88,13 @@ namespace UnityEngine.Events
         readonly List<Action> listeners = new List<Action>();
         public void AddListener(Action call) => listeners.Add(call);
         public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
+        public void Invoke()
+        {
+            foreach (var l in listeners.ToArray())
+            {
+                l();
+            }
+        }
     }
 
     [Serializable]
@@ -79,6 +102,12 @@ namespace UnityEngine.Events
     {
         readonly List<Action<T>> listeners = new List<Action<T>>();
         public void AddListener(Action<T> call) => listeners.Add(call);
-        internal void Invoke(T arg) { foreach (var l in listeners.ToArray()) l(arg); }
+        internal void Invoke(T arg)
+        {
+            foreach (var l in listeners.ToArray())
+            {
+                l(arg);
+            }
+        }
     }
 }
