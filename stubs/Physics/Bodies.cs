@@ -15,7 +15,10 @@ namespace UnityEngine
 
         internal void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (isKinematic) return;
+            if (isKinematic)
+            {
+                return;
+            }
             float m = Mathf.Max(mass, 1e-4f), dt = Time.fixedDeltaTime;
             velocity += mode == ForceMode.Force ? force * (dt / m) : mode == ForceMode.Acceleration ? force * dt
                 : mode == ForceMode.Impulse ? force / m : force;
@@ -27,7 +30,10 @@ namespace UnityEngine
         {
             var c = worldCenterOfMass;
             float d = Vector3.Distance(c, explosionPosition);
-            if (explosionRadius > 0 && d > explosionRadius) return;
+            if (explosionRadius > 0 && d > explosionRadius)
+            {
+                return;
+            }
             var dir = (c - (explosionPosition + Vector3.down * upwardsModifier)).normalized;
             AddForce((dir == Vector3.zero ? Vector3.up : dir) * (explosionForce * (explosionRadius > 0 ? 1 - d / explosionRadius : 1)), mode);
         }
@@ -36,7 +42,14 @@ namespace UnityEngine
     public class ConstantForce : Behaviour
     {
         public Vector3 relativeForce;
-        internal void Push() { var rb = GetComponent<Rigidbody>(); if (rb) rb.AddForce(transform.TransformDirection(relativeForce)); }
+        internal void Push()
+        {
+            var rb = GetComponent<Rigidbody>();
+            if (rb)
+            {
+                rb.AddForce(transform.TransformDirection(relativeForce));
+            }
+        }
     }
 
     public class HingeJoint : Component
@@ -44,18 +57,42 @@ namespace UnityEngine
         [SerializeField] Rigidbody m_ConnectedBody;
         Rigidbody anchor;
         Vector3 offset;
-        public Rigidbody connectedBody { get => m_ConnectedBody; set { m_ConnectedBody = value; Anchor(); } }
+        public Rigidbody connectedBody
+        {
+            get => m_ConnectedBody;
+            set
+            {
+                m_ConnectedBody = value;
+                Anchor();
+            }
+        }
 
-        void Anchor() { anchor = m_ConnectedBody; if (anchor) offset = anchor.transform.InverseTransformPoint(transform.position); }
+        void Anchor()
+        {
+            anchor = m_ConnectedBody;
+            if (anchor)
+            {
+                offset = anchor.transform.InverseTransformPoint(transform.position);
+            }
+        }
 
         // The joined object keeps its offset to the connected body, and its body moves with it.
         internal void Follow()
         {
-            if (!m_ConnectedBody) return;
-            if (anchor != m_ConnectedBody) Anchor();
+            if (!m_ConnectedBody)
+            {
+                return;
+            }
+            if (anchor != m_ConnectedBody)
+            {
+                Anchor();
+            }
             transform.position = anchor.transform.TransformPoint(offset);
             var own = GetComponent<Rigidbody>();
-            if (own) own.velocity = anchor.velocity;
+            if (own)
+            {
+                own.velocity = anchor.velocity;
+            }
         }
     }
 }

@@ -6,7 +6,11 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         public bool isTrigger;
         internal int id;
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool enabled
+        {
+            get => m_Enabled;
+            set => m_Enabled = value;
+        }
         internal bool Live => this && m_Enabled && gameObject.activeInHierarchy;
         protected abstract Vector3 Center { get; }
         protected abstract Vector3 HalfSize { get; }
@@ -19,7 +23,8 @@ namespace UnityEngine
             h = new Vector3(Mathf.Abs(h.x * s.x), Mathf.Abs(h.y * s.y), Mathf.Abs(h.z * s.z));
             o = new Vector3(o.x * s.x, o.y * s.y, o.z * s.z);
             Physics.Extents(t.rotation, h, o, out var e, out var c);
-            min = p + c - e; max = p + c + e;
+            min = p + c - e;
+            max = p + c + e;
         }
     }
 
@@ -51,7 +56,11 @@ namespace UnityEngine
     {
         public Vector3 point { get; }
         public Collider otherCollider { get; }
-        internal ContactPoint(Vector3 point, Collider other) { this.point = point; otherCollider = other; }
+        internal ContactPoint(Vector3 point, Collider other)
+        {
+            this.point = point;
+            otherCollider = other;
+        }
     }
 
     // What one side of a collision is told about the other.
@@ -64,7 +73,8 @@ namespace UnityEngine
         public ContactPoint GetContact(int index) => contacts[index];
         internal Collision(Collider other, Rigidbody otherBody, Vector3 point)
         {
-            collider = other; rigidbody = otherBody;
+            collider = other;
+            rigidbody = otherBody;
             contacts = new[] { new ContactPoint(point, other) };
         }
     }

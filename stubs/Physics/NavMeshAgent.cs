@@ -25,11 +25,18 @@ namespace UnityEngine.AI
             var d = destination - transform.position;
             d.y = 0;
             float dist = d.magnitude;
-            if (!enabled || !hasPath || dist < 1e-4f) { velocity = Vector3.zero; return; }
+            if (!enabled || !hasPath || dist < 1e-4f)
+            {
+                velocity = Vector3.zero;
+                return;
+            }
             float step = Mathf.Min(speed * dt, dist);
             velocity = d * (step / dist / dt);
             transform.position += d * (step / dist);
-            if (updateRotation) transform.rotation = Quaternion.LookRotation(d);
+            if (updateRotation)
+            {
+                transform.rotation = Quaternion.LookRotation(d);
+            }
         }
     }
 }
