@@ -11,7 +11,10 @@ namespace UnityEngine.InputSystem
         public struct CallbackContext
         {
             readonly InputAction action;
-            internal CallbackContext(InputAction action) { this.action = action; }
+            internal CallbackContext(InputAction action)
+            {
+                this.action = action;
+            }
             public T ReadValue<T>() where T : struct => action.ReadValue<T>();
         }
 
@@ -36,7 +39,10 @@ namespace UnityEngine.InputSystem
 
         public void Enable()
         {
-            if (enabled) return;
+            if (enabled)
+            {
+                return;
+            }
             enabled = true;
             InputSystem.enabledActions.Add(this);
         }
@@ -52,9 +58,18 @@ namespace UnityEngine.InputSystem
         {
             Vector2 sum = new Vector2(0f, 0f);
             if (enabled)
-                foreach (var b in bindings) sum += b.factor * InputSystem.GetControl(b.path);
-            if (typeof(T) == typeof(Vector2)) return (T)(object)sum;
-            if (typeof(T) == typeof(float)) return (T)(object)sum.x;
+                foreach (var b in bindings)
+                {
+                    sum += b.factor * InputSystem.GetControl(b.path);
+                }
+            if (typeof(T) == typeof(Vector2))
+            {
+                return (T)(object)sum;
+            }
+            if (typeof(T) == typeof(float))
+            {
+                return (T)(object)sum.x;
+            }
             throw new InvalidOperationException($"Action '{name}' cannot be read as {typeof(T).Name}");
         }
 
@@ -62,7 +77,10 @@ namespace UnityEngine.InputSystem
 
         internal void ControlChanged(float controlValue)
         {
-            if (type != InputActionType.Button || controlValue != 0f) performed?.Invoke(new CallbackContext(this));
+            if (type != InputActionType.Button || controlValue != 0f)
+            {
+                performed?.Invoke(new CallbackContext(this));
+            }
         }
     }
 
@@ -79,10 +97,16 @@ namespace UnityEngine.InputSystem
         // enabled action bound to it fires performed (a Button action only when pressed).
         public static void SetControl(string path, float value)
         {
-            if (GetControl(path) == value) return;
+            if (GetControl(path) == value)
+            {
+                return;
+            }
             controls[path] = value;
             foreach (InputAction action in enabledActions.ToArray())
-                if (action.enabled && action.IsBoundTo(path)) action.ControlChanged(value);
+                if (action.enabled && action.IsBoundTo(path))
+                {
+                    action.ControlChanged(value);
+                }
         }
 
         // Host API: every control back to rest (between runs), without firing actions.

@@ -15,13 +15,19 @@ namespace UnityEngine.InputSystem.OnScreen
 
         protected void SendValueToControl<TValue>(TValue value) where TValue : struct
         {
-            if (!string.IsNullOrEmpty(controlPath)) InputSystem.SetControl(controlPath, Convert.ToSingle(value));
+            if (!string.IsNullOrEmpty(controlPath))
+            {
+                InputSystem.SetControl(controlPath, Convert.ToSingle(value));
+            }
         }
 
         // As in Unity, a disabled on-screen control lets go of its control.
         protected virtual void OnDisable()
         {
-            if (!string.IsNullOrEmpty(controlPath) && InputSystem.GetControl(controlPath) != 0f) SendValueToControl(0f);
+            if (!string.IsNullOrEmpty(controlPath) && InputSystem.GetControl(controlPath) != 0f)
+            {
+                SendValueToControl(0f);
+            }
         }
     }
 }

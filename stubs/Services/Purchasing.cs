@@ -4,13 +4,19 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; }
-        public ProductDefinition(string id) { this.id = id; }
+        public ProductDefinition(string id)
+        {
+            this.id = id;
+        }
     }
 
     public class Product
     {
         public ProductDefinition definition { get; }
-        public Product(ProductDefinition definition) { this.definition = definition; }
+        public Product(ProductDefinition definition)
+        {
+            this.definition = definition;
+        }
     }
 
     public enum PurchaseFailureReason { PurchasingUnavailable }

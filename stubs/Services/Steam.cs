@@ -13,10 +13,22 @@ namespace Steamworks
     public static class SteamUserStats
     {
         static readonly HashSet<string> set = new HashSet<string>(), stored = new HashSet<string>();
-        public static bool SetAchievement(string pchName) { set.Add(pchName); return true; }
-        public static bool StoreStats() { stored.UnionWith(set); return true; }
+        public static bool SetAchievement(string pchName)
+        {
+            set.Add(pchName);
+            return true;
+        }
+        public static bool StoreStats()
+        {
+            stored.UnionWith(set);
+            return true;
+        }
         // An achievement counts once StoreStats has stored it.
-        public static bool GetAchievement(string pchName, out bool pbAchieved) { pbAchieved = stored.Contains(pchName); return true; }
+        public static bool GetAchievement(string pchName, out bool pbAchieved)
+        {
+            pbAchieved = stored.Contains(pchName);
+            return true;
+        }
 
         // Host: a new game process starts with no achievements.
         internal static void Reset()

@@ -8,9 +8,17 @@ namespace UnityEngine.UI
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] Material m_Material;
         [SerializeField] bool m_RaycastTarget = true;
-        public Color color { get => m_Color; set => m_Color = value; }
+        public Color color
+        {
+            get => m_Color;
+            set => m_Color = value;
+        }
         public virtual Material materialForRendering => m_Material ? m_Material : m_Material = new Material("Default UI Material");
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
+        public virtual bool raycastTarget
+        {
+            get => m_RaycastTarget;
+            set => m_RaycastTarget = value;
+        }
     }
 
     public class Text : Graphic
@@ -22,7 +30,11 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         [SerializeField] float m_FillAmount = 1;
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
+        public float fillAmount
+        {
+            get => m_FillAmount;
+            set => m_FillAmount = Mathf.Clamp01(value);
+        }
     }
 
     public class Selectable : MonoBehaviour
@@ -47,7 +59,10 @@ namespace UnityEngine.UI
             set
             {
                 float v = Mathf.Clamp(value, minValue, maxValue);
-                if (v == m_Value) return;
+                if (v == m_Value)
+                {
+                    return;
+                }
                 m_Value = v;
                 onValueChanged.Invoke(v);
             }
@@ -61,7 +76,15 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get => m_IsOn;
-            set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
+            set
+            {
+                if (m_IsOn == value)
+                {
+                    return;
+                }
+                m_IsOn = value;
+                onValueChanged.Invoke(value);
+            }
         }
     }
 }
@@ -74,6 +97,12 @@ namespace UnityEngine
 namespace UnityEngine.EventSystems
 {
     public class PointerEventData { }
-    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerDownHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
+    public interface IPointerUpHandler
+    {
+        void OnPointerUp(PointerEventData eventData);
+    }
 }
