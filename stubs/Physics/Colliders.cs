@@ -6,8 +6,11 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         public bool isTrigger;
         internal int id;
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Rigidbody attachedRigidbody => Physics.BodyOf(transform);
+        public bool enabled
+        {
+            get => m_Enabled;
+            set => m_Enabled = value;
+        }
         internal bool Live => this && m_Enabled && gameObject.activeInHierarchy;
         protected abstract Vector3 Center { get; }
         protected abstract Vector3 HalfSize { get; }
@@ -20,7 +23,8 @@ namespace UnityEngine
             h = new Vector3(Mathf.Abs(h.x * s.x), Mathf.Abs(h.y * s.y), Mathf.Abs(h.z * s.z));
             o = new Vector3(o.x * s.x, o.y * s.y, o.z * s.z);
             Physics.Extents(t.rotation, h, o, out var e, out var c);
-            min = p + c - e; max = p + c + e;
+            min = p + c - e;
+            max = p + c + e;
         }
     }
 
@@ -51,23 +55,27 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point { get; }
-        public Collider thisCollider { get; }
         public Collider otherCollider { get; }
-        internal ContactPoint(Vector3 point, Collider self, Collider other) { this.point = point; thisCollider = self; otherCollider = other; }
+        internal ContactPoint(Vector3 point, Collider other)
+        {
+            this.point = point;
+            otherCollider = other;
+        }
     }
 
     // What one side of a collision is told about the other.
     public class Collision
     {
-        public Collider collider { get; }
+        internal Collider collider { get; }
         public Rigidbody rigidbody { get; }
         public ContactPoint[] contacts { get; }
         public GameObject gameObject => rigidbody ? rigidbody.gameObject : collider.gameObject;
         public ContactPoint GetContact(int index) => contacts[index];
-        internal Collision(Collider other, Rigidbody otherBody, Collider self, Vector3 point)
+        internal Collision(Collider other, Rigidbody otherBody, Vector3 point)
         {
-            collider = other; rigidbody = otherBody;
-            contacts = new[] { new ContactPoint(point, self, other) };
+            collider = other;
+            rigidbody = otherBody;
+            contacts = new[] { new ContactPoint(point, other) };
         }
     }
 }

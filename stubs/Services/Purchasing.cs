@@ -4,14 +4,20 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; }
-        public ProductDefinition(string id) { this.id = id; }
+        public ProductDefinition(string id)
+        {
+            this.id = id;
+        }
     }
 
     public class Product
     {
         public ProductDefinition definition { get; }
-        public Product(ProductDefinition definition) { this.definition = definition; }
+        public Product(ProductDefinition definition)
+        {
+            this.definition = definition;
+        }
     }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum PurchaseFailureReason { PurchasingUnavailable }
 }

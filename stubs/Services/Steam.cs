@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Steamworks
 {
-    public static class SteamAPI
+    internal static class SteamAPI
     {
         // There is no Steam client on this machine, so the API never starts.
         public static bool Init() => false;
@@ -13,15 +13,35 @@ namespace Steamworks
     public static class SteamUserStats
     {
         static readonly HashSet<string> set = new HashSet<string>(), stored = new HashSet<string>();
-        public static bool SetAchievement(string pchName) { set.Add(pchName); return true; }
-        public static bool StoreStats() { stored.UnionWith(set); return true; }
+        public static bool SetAchievement(string pchName)
+        {
+            set.Add(pchName);
+            return true;
+        }
+        public static bool StoreStats()
+        {
+            stored.UnionWith(set);
+            return true;
+        }
         // An achievement counts once StoreStats has stored it.
-        public static bool GetAchievement(string pchName, out bool pbAchieved) { pbAchieved = stored.Contains(pchName); return true; }
+        public static bool GetAchievement(string pchName, out bool pbAchieved)
+        {
+            pbAchieved = stored.Contains(pchName);
+            return true;
+        }
+
+        // Host: a new game process starts with no achievements.
+        internal static void Reset()
+        {
+            set.Clear();
+            stored.Clear();
+        }
     }
 
     public static class SteamFriends
     {
-        public static string GetPersonaName() => System.Environment.UserName;
+        // No Steam user is signed in here, so the persona has no name.
+        public static string GetPersonaName() => "";
     }
 }
 
