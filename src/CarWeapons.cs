@@ -156,7 +156,7 @@ public class CarWeapons : MonoBehaviour
                         parts[c].AddComponent<Rigidbody>();
                         parts[c].AddComponent<MeshCollider>().convex = true;
                         parts[c].transform.parent = null;
-                        curArmorStrength = carsStats.armorStrenght[a + 1];
+                        curArmorStrength = carsStats.armorStrenght[3 - PlayerPrefs.GetInt(gameObject.name.Replace("(Clone)", "") + "Armor") + a + 1];
                     }
                     carsStats.armorObj[a].SetActive(false);
                     break;
