@@ -1,6 +1,7 @@
 using Func = System.Func<bool>;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Cinemachine;
 using I2.Loc;
 using UnityEngine;
@@ -215,14 +216,23 @@ public class LevelTests : GameTest
     [Fact]
     public void Rule_ArmourFallsOnePieceAHitBelow70_50_30Percent_EngineFireAtHalf_ExplodesAtZero()
     {
-        var s = Enter("Nautilus", ("Armor", 3));
+        // A fallen piece leaves the armour strength of the pieces still on: Armor 1 goes 0.8 -> 1, Armor 3 0.4 -> 0.6 -> 0.8 -> 1.
+        var strength = typeof(CarWeapons).GetField("curArmorStrength", BindingFlags.NonPublic | BindingFlags.Instance);
+        var s = Enter("Nautilus", ("Armor", 1));
         var cw = Car.GetComponent<CarWeapons>();
+        float Strength() => (float)strength.GetValue(cw);
+        Assert.Equal(0.8f, Strength());
+        cw.Damage(37);
+        Assert.Equal((83, false, 1f), (s.hP, s.armorObj[0].activeSelf, Strength()));
+        s = Enter("Nautilus", ("Armor", 3));
+        cw = Car.GetComponent<CarWeapons>();
         string Left() => string.Concat(s.armorObj.Select(a => a.activeSelf ? "1" : "0")) + (cw.engineFire.activeSelf ? "F" : "");
-        Assert.Equal(160, s.hP);
-        foreach (var (dmg, hp, left) in new[] { (48, 112, "111"), (1, 111, "011"), (31, 80, "011F"), (41, 39, "001F"), (1, 38, "000F") })
+        Assert.Equal((160, 0.4f), (s.hP, Strength()));
+        foreach (var (dmg, hp, left, armour) in new[] { (48, 112, "111", 0.4f), (1, 111, "011", 0.6f), (31, 80, "011F", 0.6f), (41, 39, "001F", 0.8f),
+            (1, 38, "000F", 1f) })
         {
             cw.Damage(dmg);
-            Assert.Equal((hp, left), (s.hP, Left()));
+            Assert.Equal((hp, left, armour), (s.hP, Left(), Strength()));
         }
         Assert.Equal("", Gm.endGameText.text);
         cw.Damage(38);
