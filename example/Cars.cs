@@ -183,7 +183,8 @@ namespace Example
             var g = Go(kind, mount.transform, new Vector3(0, 0.2f, 0));
             var gt = g.transform;
             int mask = 1 << 10;
-            Func<int, int[]> ammo = n => Steps(n, n / 2, 5);
+            // Mount i shows from Weapons level i + 1 and holds no rounds below it.
+            Func<int, int[]> ammo = n => Steps(n, n / 2, 5).Select((c, level) => level < i ? 0 : c).ToArray();
             switch (kind)
             {
                 case "MachineGun":

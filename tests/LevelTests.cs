@@ -59,6 +59,9 @@ public class LevelTests : GameTest
     [Fact]
     public void Job11_SpawnChosenCarWithUpgradesHudCameraAndRunCounters()
     {
+        // The shared counter holds the shown guns' rounds only: Nautilus at Weapons 1 shows its 40-round machine gun.
+        Enter("Nautilus", ("Weapons", 1));
+        Assert.Equal("40", Ps.ammoCount.text);
         var s = Enter("BigRig", ("Weapons", 2), ("Armor", 2), ("Wheels", 1));
         Assert.Equal("BigRig(Clone)", s.name);
         Assert.Equal(Ps.spawnPos.position, Car.position);
@@ -80,11 +83,6 @@ public class LevelTests : GameTest
         Near(Ps.fuelArrow.eulerAngles.z, 76 - 146 * s.fuel / s.fuelLevels[5], 1);
         Near(Ps.turboTimerArrow.eulerAngles.z, 65, 1);
         Assert.Empty(Debug.Errors);
-        // PlayerSpawner starts every mounted weapon, so the shared counter sums them all at the Weapons level.
-        var fz = s.GetComponentInChildren<FreezeGun>();
-        var rl = s.GetComponentInChildren<RocketLauncher>();
-        var mg = s.GetComponentInChildren<MachineGun>(true);
-        Assert.Equal((fz.ammoCounts[1] + rl.ammoCounts[1] + mg.ammoCounts[1]).ToString(), Ps.ammoCount.text);
     }
 
     [Fact]
