@@ -176,8 +176,9 @@ public class CarControll : MonoBehaviour
     public float tempRpm;
     public float airTime;
     /// <summary>
-    /// Only a value of exactly 1 starts turbo. The enumerator is created once and reused, so
-    /// stopping and then starting resumes it rather than restarting.
+    /// Only a value of exactly 1 starts turbo, and only while driving is enabled. The enumerator
+    /// is created once and reused, so stopping and then starting resumes it rather than
+    /// restarting.
     /// </summary>
     public void Turbo(float turbo)
     {
@@ -186,7 +187,7 @@ public class CarControll : MonoBehaviour
         {
             turboTimer = TurboTimer();           
         }
-        if (turbo == 1)
+        if (turbo == 1 && driveEnabled)
         {
             StartCoroutine(turboTimer);
             TurboParticle(true);
@@ -202,12 +203,13 @@ public class CarControll : MonoBehaviour
     }
     IEnumerator turboTimer;
     /// <summary>
-    /// Every 0.1 s this spends 0.1 of turboTime. It pushes only while average rpm is below 1.3 ×
-    /// wheelSpeed; for example, a wheelSpeed of 300 cuts the push at 390 rpm.
+    /// Every 0.1 s this spends 0.1 of turboTime, until it runs out or driving is disabled. It
+    /// pushes only while average rpm is below 1.3 × wheelSpeed; for example, a wheelSpeed of 300
+    /// cuts the push at 390 rpm.
     /// </summary>
     System.Collections.IEnumerator TurboTimer()
     {
-        while (carsStats.turboTime > 0)
+        while (carsStats.turboTime > 0 && driveEnabled)
         {
             yield return new WaitForSeconds(0.1f);           
             if (tempRpm < carsStats.wheelSpeed * 1.3f)
@@ -403,7 +405,8 @@ public class CarControll : MonoBehaviour
                 TempBreak = 1;
             }
             // Coasting applies a quarter of the brake torque and braking applies full torque.
-            // Partial brake values give none, and only the rear wheels are braked here.
+            // Partial brake values give none, and only the rear wheels are braked here; the front
+            // wheels are released.
             if (tempDriveDir == 0 && TempBreak == 0)
             {
                 tempBreakTorque = carsStats.wheelBreakTorque / 4;
@@ -415,6 +418,10 @@ public class CarControll : MonoBehaviour
             else
             {
                 tempBreakTorque = 0;
+            }
+            foreach (WheelController w in wheelsF)
+            {
+                w.brakeTorque = 0;
             }
             foreach (WheelController w in wheelsR)
             {

@@ -134,6 +134,12 @@ public class LevelTests : GameTest
         Do("press Turbo", "wait 3");
         Assert.True(s.turboTime <= 0 && cf.relativeForce == Vector3.zero);
         Assert.All(s.turboParticle, p => Assert.False(p.enableEmission));
+        // The car shown in the garage doesn't drive: Left Shift there neither pushes it nor burns its turbo.
+        Launch();
+        s = Find<Garage>().curCar.GetComponent<CarsStats>();
+        Do("key <Keyboard>/leftShift 1", "wait 0.5");
+        Assert.Equal((s.turboTimeLevels[2], Vector3.zero), (s.turboTime, s.GetComponent<ConstantForce>().relativeForce));
+        Assert.All(s.turboParticle, p => Assert.False(p.enableEmission));
     }
 
     [Fact]
