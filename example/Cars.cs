@@ -218,7 +218,7 @@ namespace Example
                     fg.forceForZombie = 300;
                     fg.fireParticle = Fx("Flames", gt, Vector3.forward).GetComponent<ParticleSystem>();
                     fg.collidePos = Go("FireZone", gt, new Vector3(0, -1, 5)).transform;
-                    fg.boxCollider = Box(fg.collidePos.gameObject, new Vector3(1.5f, 1, 2.5f), true, default, false);
+                    fg.boxCollider = Box(fg.collidePos.gameObject, new Vector3(3, 2, 5), true, default, false);
                     break;
                 case "Electro":
                     var eg = g.AddComponent<ElectroGun>();
@@ -236,7 +236,7 @@ namespace Example
                     fz.IceParticle = Fx("IceSpray", gt, Vector3.forward).GetComponent<ParticleSystem>();
                     fz.audioSource = Sound(g, "freeze");
                     fz.collidePos = Go("FreezeZone", gt, new Vector3(0, -1, 5)).transform;
-                    fz.boxCollider = Box(fz.collidePos.gameObject, new Vector3(1.5f, 1, 2.5f), true, default, false);
+                    fz.boxCollider = Box(fz.collidePos.gameObject, new Vector3(3, 2, 5), true, default, false);
                     break;
             }
             return mount;

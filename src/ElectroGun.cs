@@ -30,9 +30,9 @@ public class ElectroGun : MonoBehaviour
             // Any new press or release resets the delay, so the first shot after a press uses ammo
             // at once.
             fire = g.ReadValue<float>(); tempDelayForFire = 0;
-            // The ball spawns on the press event itself, not in FixedUpdate, so spawning is
-            // neither rate-limited nor ammo-checked.
-            if (g.ReadValue<float>() == 1)
+            // The ball spawns on the press event itself, not in FixedUpdate, so spawning is not
+            // rate-limited; it needs a saved level and rounds left in its pool.
+            if (g.ReadValue<float>() == 1 && curLevel != 0 && ammoCounts[curLevel - 1] > 0)
             {
                 Quaternion rotation = transform.rotation;
                 // Clearing x and z keeps the shot level with the ground.
@@ -70,8 +70,8 @@ public class ElectroGun : MonoBehaviour
     {
         if (fire > 0)
         {
-            // Assumes curLevel is at least 1; with level 0 this index would be -1.
-            if (ammoCounts[curLevel - 1] > 0)
+            // curLevel 0 means no weapon upgrade, so the gun never fires.
+            if (curLevel != 0 && ammoCounts[curLevel - 1] > 0)
             {
                 if (tempDelayForFire <= 0)
                 {

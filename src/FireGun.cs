@@ -56,9 +56,9 @@ public class FireGun : MonoBehaviour
     {
         if (fire > 0)
         {
-            // Requires curLevel of at least 1; the pool for that level drains one per fireRate
+            // curLevel 0 means no weapon upgrade; the pool for the level drains one per fireRate
             // interval.
-            if (ammoCounts[curLevel-1]>0)
+            if (curLevel != 0 && ammoCounts[curLevel-1]>0)
             {
                 fireParticle.enableEmission = true;
                 fireParticle.Play();
@@ -74,9 +74,8 @@ public class FireGun : MonoBehaviour
                     // Counts down by a fixed 0.01 per physics step, not by elapsed time.
                     tempDelayForFire -= 0.01f;
                 }
-                // Passes the collider's full size as half-extents, so the tested box is twice its
-                // size and is not rotated.
-                Collider[] overlapedObj = Physics.OverlapBox(collidePos.position, boxCollider.size, Quaternion.identity);
+                // The tested box has the collider's size and turns with it.
+                Collider[] overlapedObj = Physics.OverlapBox(collidePos.position, boxCollider.size / 2, boxCollider.transform.rotation);
                 for(int i=0;i< overlapedObj.Length; i++)
                 {
                     // Damage and the kill counter run every physics step for each zombie inside

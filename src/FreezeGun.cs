@@ -54,7 +54,7 @@ public class FreezeGun : MonoBehaviour
     {
         if (fire > 0)
         {
-            if (ammoCounts[curLevel - 1] > 0)
+            if (curLevel != 0 && ammoCounts[curLevel - 1] > 0)
             {
                 IceParticle.enableEmission = true;
                 IceParticle.Play();
@@ -74,9 +74,8 @@ public class FreezeGun : MonoBehaviour
                 {
                     tempDelayForFire -= 0.01f;
                 }
-                // The collider's full size is treated as half-extents, making the box twice as
-                // large and axis-aligned.
-                Collider[] overlapedObj = Physics.OverlapBox(collidePos.position, boxCollider.size, Quaternion.identity);
+                // The tested box has the collider's size and turns with it.
+                Collider[] overlapedObj = Physics.OverlapBox(collidePos.position, boxCollider.size / 2, boxCollider.transform.rotation);
                 for (int i = 0; i < overlapedObj.Length; i++)
                 {
                     if (overlapedObj[i].GetComponent<Zombie>())

@@ -66,9 +66,9 @@ public class RocketLauncher : MonoBehaviour {
         // Slowly returns the turret to the parent's heading between shots.
         transform.rotation = Quaternion.Lerp(transform.rotation, transform.parent.rotation, 0.01f);
 
-        // curLevel is 0 until StartGame reads a saved level above 0, and ammoCounts[-1] would then
-        // throw.
-        if (fire > 0 && ammoCounts[curLevel - 1] > 0)//Если стреляет
+        // curLevel is 0 until StartGame reads a saved level above 0, and the launcher never fires
+        // then.
+        if (fire > 0 && curLevel != 0 && ammoCounts[curLevel - 1] > 0)//Если стреляет
         {
             // FixedUpdate runs at the fixed timestep, so the 0.01 step is only in seconds when
             // that timestep is 0.01.
@@ -100,7 +100,9 @@ public class RocketLauncher : MonoBehaviour {
                     Instantiate(rocket, spawnPos.position, transform.rotation);
                     break;
             }
-            ammoCountText.text = (int.Parse(ammoCountText.text) - 1).ToString();
+            if (ammoCountText) {
+                ammoCountText.text = (int.Parse(ammoCountText.text) - 1).ToString();
+            }
             tempColiders = null;
         }
 

@@ -165,6 +165,12 @@ public class LevelTests : GameTest
             Assert.Equal(fx, string.Join(" ", hit.Select(c => c.particleTypeStandart.ToString()).Distinct().OrderBy(n => n)));
             Assert.All(hit, c => Assert.True(new[] { c.blood, c.fire, c.electro, c.Ice }[(int)c.particleTypeStandart].isPlaying));
         }
+        // Once its rounds are spent, a press spawns no electro ball.
+        Enter("Buggy", ("Weapons", 1));
+        Do("press Fire", "wait 7", "release Fire");
+        int balls = EngineHost.Live<ElectroBall>().Count();
+        Do("press Fire", "release Fire");
+        Assert.Equal(("0", balls), (Ps.ammoCount.text, EngineHost.Live<ElectroBall>().Count()));
     }
 
     [Fact]
