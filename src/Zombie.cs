@@ -109,10 +109,10 @@ public class Zombie : MonoBehaviour
     {
         if (navMeshAgent
         && navMeshAgent.enabled
-        && navMeshAgent.pathStatus == NavMeshPathStatus.PathComplete)
+        && navMeshAgent.pathStatus != NavMeshPathStatus.PathInvalid)
         {
-            // The destination is refreshed every frame while the last path is complete, so the
-            // chase follows the car as it moves.
+            // The destination is refreshed every frame while the last path is complete or partial,
+            // so the chase follows the car as it moves.
             navMeshAgent.SetDestination(StaticScript.curCarForLevel.transform.position);
             // A stopped agent has zero velocity, and LookRotation of a zero vector gives no useful
             // facing, so rotation keeps its last value.
@@ -135,9 +135,9 @@ public class Zombie : MonoBehaviour
             Damage(other.transform.position, 0, 100, ParticleType.Blood);
         }
 
-        // Entering a layer 21 trigger wakes a sleeping zombie unless it is frozen; OnTriggerExit
-        // puts it back to sleep.
-        if (other.gameObject.layer == 21 && particleTypeStandart != ParticleType.Ice)
+        // Entering a layer 21 trigger wakes a sleeping zombie unless it is frozen or dead (its
+        // animator destroyed); OnTriggerExit puts a living one back to sleep.
+        if (other.gameObject.layer == 21 && particleTypeStandart != ParticleType.Ice && animator)
         {
             animator.enabled = true;
             curSkin.SetActive(true);
@@ -151,7 +151,7 @@ public class Zombie : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if(other.gameObject.layer == 21)
+        if(other.gameObject.layer == 21 && animator)
         {
             animator.enabled = false;
             curSkin.SetActive(false);

@@ -39,9 +39,8 @@ public class ZombieRunner : MonoBehaviour
             {
                 yield return new WaitForFixedUpdate();
             }
-            // Once a path becomes partial or invalid it is never requested again, so the runner
-            // stops following.
-            if (navMeshAgent.enabled && navMeshAgent.pathStatus == NavMeshPathStatus.PathComplete)
+            // A partial path is refreshed too, so the runner keeps following the car.
+            if (navMeshAgent.enabled && navMeshAgent.pathStatus != NavMeshPathStatus.PathInvalid)
             {
                 navMeshAgent.SetDestination(StaticScript.curCarForLevel.transform.position);
             }

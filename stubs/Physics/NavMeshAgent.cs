@@ -1,7 +1,7 @@
 // Stand-in for Unity's navigation (UnityEngine.AI.NavMeshAgent, NavMeshPathStatus) on the open ground plane.
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete }
+    public enum NavMeshPathStatus { PathComplete, PathInvalid }
 
     public class NavMeshAgent : Behaviour
     {
