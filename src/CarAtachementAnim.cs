@@ -22,7 +22,7 @@ public class CarAtachementAnim : MonoBehaviour
     {
         for (int a = 0; a < transform.childCount; a++)
         {
-            transform.GetChild(a).position += transform.GetChild(a).localPosition.normalized * 1;
+            transform.GetChild(a).localPosition += transform.GetChild(a).localPosition.normalized * 1;
         }
         yield return new WaitForSeconds(0.3f);
         for (int a = 0; a < transform.childCount; a++)
@@ -30,7 +30,7 @@ public class CarAtachementAnim : MonoBehaviour
             for (int b = 0; b < 10; b++)
             {
                 yield return new WaitForFixedUpdate();
-                transform.GetChild(a).position -= transform.GetChild(a).localPosition.normalized * 0.1f;
+                transform.GetChild(a).localPosition -= transform.GetChild(a).localPosition.normalized * 0.1f;
             }         
         }
     }

@@ -130,6 +130,8 @@ public class GarageTests : GameTest
         Assert.Equal(Color.red, up.Find("Price").GetComponent<Text>().color);
         var exhaust = s.turboObj.transform.GetChild(0);
         var at = exhaust.localPosition;
+        // The parts move out and back along their own direction on the car, however the car is turned.
+        s.transform.rotation = Quaternion.Euler(0, 150, 0);
         Ok("click CloseUpgrade");
         Assert.Equal(1, Pref("NautilusTurboParts"));
         Assert.Equal(1, Vector3.Distance(at, exhaust.localPosition), 3);
