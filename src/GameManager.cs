@@ -93,7 +93,7 @@ public class GameManager : MonoBehaviour
             temp += tempfps[i];
             if (i > 0)
             {
-                avgFps = temp / i;
+                avgFps = (float)temp / (i + 1);
             }
         }
     }

@@ -72,7 +72,7 @@ public class ZombieDotSpawner : MonoBehaviour
                     // later name-based lookups.
                     instan.name = instan.name.Replace("(Clone)", "");
                     instan.tag = "Spawned";
-                    if (instan.GetComponent<MeshRenderer>() && sceneObjectsMaterial.Count > 1)
+                    if (instan.GetComponent<MeshRenderer>() && sceneObjectsMaterial.Count > i)
                     {
                         instan.GetComponent<MeshRenderer>().material = sceneObjectsMaterial[i];
                     }
