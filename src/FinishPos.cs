@@ -7,13 +7,13 @@ public class FinishPos : MonoBehaviour
 {
     public GameManager gameManager;
     public GameManager.GameEndState endState;
-    private bool temp;
+    private bool triggered;
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.layer == 9 && !temp)
+        if (other.gameObject.layer == 9 && !triggered)
         {
-            temp = true;
+            triggered = true;
             gameManager.Finish(endState);
         }
     }

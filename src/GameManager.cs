@@ -78,7 +78,7 @@ public class GameManager : MonoBehaviour
     private IEnumerator FPSCounter()
     {
         int[] tempfps = new int[100];
-        int temp = 0;
+        int fpsSum = 0;
         for (int i = 0; i < 100; i++)
         {
             yield return new WaitForSeconds(1);
@@ -90,10 +90,10 @@ public class GameManager : MonoBehaviour
                 tempfps[i] = 60;
             }
 
-            temp += tempfps[i];
+            fpsSum += tempfps[i];
             if (i > 0)
             {
-                avgFps = (float)temp / (i + 1);
+                avgFps = (float)fpsSum / (i + 1);
             }
         }
     }

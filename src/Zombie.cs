@@ -71,9 +71,9 @@ public class Zombie : MonoBehaviour
                     // Only the chosen variant is activated and kept as curSkin; later code toggles
                     // and recolours curSkin, so it must be set when the zombie becomes active or
                     // is damaged.
-                    int tmp = UnityEngine.Random.Range(0, SkinVariant.Length);
-                    SkinVariant[tmp].SetActive(true);
-                    curSkin = SkinVariant[tmp];
+                    int skinIndex = UnityEngine.Random.Range(0, SkinVariant.Length);
+                    SkinVariant[skinIndex].SetActive(true);
+                    curSkin = SkinVariant[skinIndex];
                 }
                 if (navMeshAgent && animator)
                 {
@@ -84,9 +84,9 @@ public class Zombie : MonoBehaviour
             case ZombieType.Simple:
                 if (SkinVariant.Length > 0)
                 {
-                    int tmp = UnityEngine.Random.Range(0, SkinVariant.Length);
-                    SkinVariant[tmp].SetActive(true);
-                    curSkin = SkinVariant[tmp];
+                    int skinIndex = UnityEngine.Random.Range(0, SkinVariant.Length);
+                    SkinVariant[skinIndex].SetActive(true);
+                    curSkin = SkinVariant[skinIndex];
                 }
                 if (navMeshAgent && animator)
                 {

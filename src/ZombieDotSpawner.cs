@@ -60,13 +60,13 @@ public class ZombieDotSpawner : MonoBehaviour
     {
         for (int i = 0; i < sceneObjectsName.Count; i++)
         {
-            foreach (GameObject tmp in spawnedPrefabs)
+            foreach (GameObject prefab in spawnedPrefabs)
             {
                 // Every prefab with a matching name is spawned, so duplicate names in
                 // spawnedPrefabs spawn duplicates.
-                if (tmp.name == sceneObjectsName[i])
+                if (prefab.name == sceneObjectsName[i])
                 {
-                    GameObject instan = Instantiate(tmp, sceneObjectsPos[i], sceneObjectsRotate[i]);
+                    GameObject instan = Instantiate(prefab, sceneObjectsPos[i], sceneObjectsRotate[i]);
                     instan.transform.localScale = sceneObjectsScale[i];
                     // The "(Clone)" suffix is removed so names match spawnedPrefabs again for
                     // later name-based lookups.
@@ -103,11 +103,11 @@ public class ZombieDotSpawner : MonoBehaviour
 
         for (int i = 0; i < sceneObjectsName.Count; i++)
         {
-            foreach (GameObject tmp in spawnedPrefabs)
+            foreach (GameObject prefab in spawnedPrefabs)
             {
-                if (tmp.name == sceneObjectsName[i])
+                if (prefab.name == sceneObjectsName[i])
                 {
-                    GameObject instan = Instantiate(tmp, sceneObjectsPos[i], sceneObjectsRotate[i]);
+                    GameObject instan = Instantiate(prefab, sceneObjectsPos[i], sceneObjectsRotate[i]);
                     instan.transform.localScale = sceneObjectsScale[i];
                     instan.name = instan.name.Replace("(Clone)", "");
                     instan.tag = "Spawned";

@@ -9,11 +9,11 @@ public class ZombieHand : MonoBehaviour
         {
             triggered = true;
             // Integer range gives 3 to 9 seconds before the grip on the car lets go.
-            int tmp = UnityEngine.Random.Range(3, 10);
+            int gripTime = UnityEngine.Random.Range(3, 10);
             // The hand hooks onto the car once; triggered blocks further joints.
             gameObject.AddComponent<HingeJoint>().connectedBody = collision.rigidbody;
-            Destroy(GetComponent<HingeJoint>(), tmp);
-            Destroy(this, tmp);
+            Destroy(GetComponent<HingeJoint>(), gripTime);
+            Destroy(this, gripTime);
         }
     }
 }
