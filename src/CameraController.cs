@@ -7,7 +7,7 @@ public class CameraController : MonoBehaviour
     public Vector2 WASD;
     public Vector2 rotate;
     public float mouseSpeed, movieSpeed;
-    bool enabled;
+    bool controllEnabled;
     float upDown;
     /// <summary>
     /// The input callbacks only store the latest values, and FixedUpdate applies them, so movement
@@ -29,9 +29,9 @@ public class CameraController : MonoBehaviour
         // when it is off, the cursor is shown and released.
         inputs.CameraController.ControllEnabled.performed += c =>
         {
-            enabled = !enabled;
-            Cursor.visible = !enabled;
-            if (enabled)
+            controllEnabled = !controllEnabled;
+            Cursor.visible = !controllEnabled;
+            if (controllEnabled)
             {
                 Cursor.lockState = CursorLockMode.Locked;
                 return;
@@ -54,7 +54,7 @@ public class CameraController : MonoBehaviour
     {
         // Rotation accumulates in tempRotation (x is pitch, y is yaw), so the camera never rolls.
         // Movement is scaled per physics step, not by time.
-        if (enabled) {
+        if (controllEnabled) {
             tempRotation.y += rotate.x * mouseSpeed;
             tempRotation.x += -rotate.y * mouseSpeed;
             transform.rotation = Quaternion.Euler(tempRotation);

@@ -141,13 +141,13 @@ public class CarControll : MonoBehaviour
     /// True while the toxic timer runs; Drive then leaves the black trail alone so it does not
     /// override the toxic trail.
     /// </summary>
-    bool IEWorking;
+    bool toxicTimerWorking;
     IEnumerator toxicWheelLineTimer;
     System.Collections.IEnumerator ToxicWheelLineTimer()
     {
-        IEWorking = true;
+        toxicTimerWorking = true;
         yield return new WaitForSeconds(8);
-        IEWorking = false;
+        toxicTimerWorking = false;
         ActivateWheelsToxicLine(false);
     }
     /// <summary>
@@ -330,7 +330,7 @@ public class CarControll : MonoBehaviour
                 // above 8; the sound is not stopped here.
                 if (math.abs(w.sideFriction.speed) > 5)
                 {
-                    if (IEWorking == false)
+                    if (toxicTimerWorking == false)
                     {                       
                         w.lineBlack.emitting = true;
                     }
@@ -341,7 +341,7 @@ public class CarControll : MonoBehaviour
                 }
                 else
                 {                    
-                    if (IEWorking == false)
+                    if (toxicTimerWorking == false)
                     {                        
                         w.lineBlack.emitting = false;
                     }
@@ -364,7 +364,7 @@ public class CarControll : MonoBehaviour
                 }
                 if (math.abs(w.sideFriction.speed) > 5)
                 {
-                    if (IEWorking == false)
+                    if (toxicTimerWorking == false)
                     {                      
                         w.lineBlack.emitting = true;
                     }
@@ -375,7 +375,7 @@ public class CarControll : MonoBehaviour
                 }
                 else
                 {                  
-                    if (IEWorking == false)
+                    if (toxicTimerWorking == false)
                     {                       
                         w.lineBlack.emitting = false;
                     }
