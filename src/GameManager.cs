@@ -79,7 +79,7 @@ public class GameManager : MonoBehaviour
     {
         int[] tempfps = new int[100];
         int fpsSum = 0;
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < tempfps.Length; i++)
         {
             yield return new WaitForSeconds(1);
             // One sample per second, taken from the unscaled frame time so pausing or slow motion

@@ -8,13 +8,10 @@ public class RatingPanel : MonoBehaviour {
     public Text moneyCount;
     public Garage garage;
 
-    int tempCount;
-
     /// <summary>
     /// Shows count stars and enables the reward. Count above stars.Length throws.
     /// </summary>
     public void SelectStars(int count) {
-        tempCount = count;
         foreach (var item in stars) {
             item.enabled = false;
         }
@@ -30,7 +27,7 @@ public class RatingPanel : MonoBehaviour {
         moneyCount.color = new Color(moneyCount.color.r, moneyCount.color.g, moneyCount.color.b, 100);
 
         // Ratings of 4 or 5 open the store page.
-        if (tempCount > 3) Application.OpenURL("https://play.google.com/store/apps/details?id=com.CALDARIX.ZombieDriver");
+        if (count > 3) Application.OpenURL("https://play.google.com/store/apps/details?id=com.CALDARIX.ZombieDriver");
     }
 
     /// <summary>
