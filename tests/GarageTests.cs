@@ -37,7 +37,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Job1_FirstLaunchGoesToTutorialLevel_LaterLaunchShowsGarage()
+    public void FirstLaunchGoesToTutorialLevel_LaterLaunchShowsGarage()
     {
         Launch(later: false);
         foreach (var car in G.allCarsPrefabs)
@@ -70,7 +70,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Job2_BrowseCars_LockedPriceOrParts_LastUnlockedCarRemembered()
+    public void BrowseCars_LockedPriceOrParts_LastUnlockedCarRemembered()
     {
         Prefs(("Buggyparts", 12));
         Launch();
@@ -92,7 +92,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Job3_UnlockBigRigForMoneyAndBuggyByParts()
+    public void UnlockBigRigForMoneyAndBuggyByParts()
     {
         Prefs(("Money", 10000), ("Buggyparts", 30));
         Launch();
@@ -110,7 +110,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Job4_UpgradePanel_BuyRaisesLevelAndStats_Max_NoMoney_CloseAnimatesOnce()
+    public void UpgradePanel_BuyRaisesLevelAndStats_Max_NoMoney_CloseAnimatesOnce()
     {
         Prefs(("Money", 1300), ("NautilusEngine", 4), ("NautilusWheels", 5));
         Launch();
@@ -142,7 +142,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Job5_PaintPreviewBuyAndRevert()
+    public void PaintPreviewBuyAndRevert()
     {
         Prefs(("Money", 1000));
         Launch();
@@ -164,7 +164,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Job6_LevelsUnlock_NormalLevelLoads_BonusWithoutFuelShowsNoFuel_AdGivesOne()
+    public void LevelsUnlock_NormalLevelLoads_BonusWithoutFuelShowsNoFuel_AdGivesOne()
     {
         Prefs(("Money", 0), ("fuel", 0), ("Level-1", 1), ("Level-2", 1), ("Level-3", 1));
         Launch();
@@ -186,7 +186,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Job7_ShopPricesPendingPanelAndGrantsOnlyOnReportedPurchase()
+    public void ShopPricesPendingPanelAndGrantsOnlyOnReportedPurchase()
     {
         Prefs(("Money", 0));
         PlayerPrefs.SetString("LastOpenedCar", "BigRig");
@@ -218,7 +218,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Job8_Settings()
+    public void Settings_QualityVolumeLanguageFrameRateDeleteReloadMenuExit()
     {
         Launch();
         var st = Find<Settings>();
@@ -244,7 +244,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Job9_RatingStarsStorePageAndReward()
+    public void RatingStarsStorePageAndReward()
     {
         Launch();
         var r = G.ratingPanel;
@@ -262,7 +262,7 @@ public class GarageTests : GameTest
     }
 
     [Fact]
-    public void Job10_TutorialShowsOnceAndNextStepsThrough()
+    public void TutorialShowsOnceAndNextStepsThrough()
     {
         Prefs(("Tutorial-4", 1));
         Launch();

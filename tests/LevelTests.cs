@@ -57,7 +57,7 @@ public class LevelTests : GameTest
         ElectroGun e => e.ammoCounts[2], FreezeGun z => z.ammoCounts[2], _ => -1 };
 
     [Fact]
-    public void Job11_SpawnChosenCarWithUpgradesHudCameraAndRunCounters()
+    public void SpawnChosenCarWithUpgradesHudCameraAndRunCounters()
     {
         // The shared counter holds the shown guns' rounds only: Nautilus at Weapons 1 shows its 40-round machine gun.
         Enter("Nautilus", ("Weapons", 1));
@@ -86,7 +86,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void Job12_GasReverseBrakeSteerMoveTheCar_FuelDrainsAndRunningOutEndsTheRun()
+    public void GasReverseBrakeSteerMoveTheCar_FuelDrainsAndRunningOutEndsTheRun()
     {
         var s = Enter("Nautilus");
         var cc = Car.GetComponent<CarControll>();
@@ -116,7 +116,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void Job13_TurboPushesWhileHeldAndTimeLasts()
+    public void TurboPushesWhileHeldAndTimeLasts()
     {
         var s = Enter("Nautilus", ("Turbo", 2));
         var cf = Car.GetComponent<ConstantForce>();
@@ -143,7 +143,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void Job14_FireButtonFiresEachWeaponKindUntilReleased_SpendsSharedAmmo_HurtsOrFreezesZombies()
+    public void FireButtonFiresEachWeaponKindUntilReleased_SpendsSharedAmmo_HurtsOrFreezesZombies()
     {
         Random.InitState(2);
         foreach (var (car, z, spenders, fx) in new[] { ("Nautilus", 40f, "Fire Rocket", "Fire"), ("BigRig", 58f, "Disk Freeze MachineGun", "Blood Ice"),
@@ -190,7 +190,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void Job15_DrivingIntoZombiesSlowsTheCarCountsKillsAndDamagesIt()
+    public void DrivingIntoZombiesSlowsTheCarCountsKillsAndDamagesIt()
     {
         var s = Enter("Nautilus", ("Armor", 1));
         var cw = Car.GetComponent<CarWeapons>();
@@ -255,7 +255,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void Job16_ZombiesSpawnFromDotsWakeChaseSleepDieAndGrab()
+    public void ZombiesSpawnFromDotsWakeChaseSleepDieAndGrab()
     {
         Enter("Nautilus");
         Random.InitState(2);
@@ -286,7 +286,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void Job17_ObstaclesBarrelCrateSparksDebrisTrees()
+    public void ObstaclesBarrelCrateSparksDebrisTrees()
     {
         Enter("Nautilus");
         var cc = Car.GetComponent<CarControll>();
@@ -312,7 +312,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void Job20_FreeCameraTogglesWithC_MovesWithKeysAndMouse_WheelSetsSpeed()
+    public void FreeCameraTogglesWithC_MovesWithKeysAndMouse_WheelSetsSpeed()
     {
         Enter("Nautilus");
         var cam = Find<CameraController>().transform;
@@ -337,7 +337,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void Job21_ZombieDotSpawnerEditorCommands()
+    public void ZombieDotSpawnerEditorCommands()
     {
         Enter("Nautilus");
         var zds = Find<ZombieDotSpawner>();

@@ -16,7 +16,7 @@ public class RunTests : GameTest
         "KillZombiesReward", "AirTimeReward", "TotalRewardMoney", "TimeResultAdd", "DistanceResultAdd", "KillZombiesResultAdd", "AirTimeResultAdd" };
 
     [Fact]
-    public void Job18_FinishShowsResultsUnlocksAndPays_GiveUpEndsDestroyed_TotalIsSumOfRewards()
+    public void FinishShowsResultsUnlocksAndPays_GiveUpEndsDestroyed_TotalIsSumOfRewards()
     {
         Random.InitState(18);
         Launch();
@@ -42,12 +42,12 @@ public class RunTests : GameTest
         Assert.Equal("DESTROYED", G.endGameText.text);
         Ok("wait 5");
         Assert.Equal(("DESTROYED", "", true), (Tx("FinishText"), G.endGameText.text, P.gameObject.activeSelf));
-        // Issue 7: the total shown (and paid) is the sum of the four rewards shown.
+        // The total shown (and paid) is the sum of the four rewards shown.
         Assert.Equal(shownSum, total);
     }
 
     [Fact]
-    public void Job19_BonusRun_CountdownPartsForBonusCarEachCatchSaved_TimeOutEnds()
+    public void BonusRun_CountdownPartsForBonusCarEachCatchSaved_TimeOutEnds()
     {
         Random.InitState(2);
         PlayerPrefs.SetInt("Level-1", 1);
